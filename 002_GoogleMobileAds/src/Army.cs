@@ -31,7 +31,7 @@ public class Army : Unit {
 
         // Set the name and unit type.
         newArmy.unitName = names_men[UnityEngine.Random.Range(0, names_men.Length)];
-        newArmy.unitType = GameEnum.UnitType.Archer;
+        newArmy.unitType = TYPE_ARCHER;
 
         newArmy.baseClass = new ArcherClass(newArmy, t);
         newArmy.currClass = newArmy.baseClass;
@@ -61,7 +61,7 @@ public class Army : Unit {
 
         // Set the name and unit type.
         newArmy.unitName = names_women[UnityEngine.Random.Range(0, names_women.Length)];
-        newArmy.unitType = GameEnum.UnitType.Mage;
+        newArmy.unitType = TYPE_MAGE;
 
         newArmy.baseClass = new MageClass(newArmy, t);
         newArmy.currClass = newArmy.baseClass;
@@ -89,7 +89,7 @@ public class Army : Unit {
         
         // Set the name and unit type.
         newArmy.unitName = names_men[UnityEngine.Random.Range(0, names_men.Length)];
-        newArmy.unitType = GameEnum.UnitType.Swordsman;
+        newArmy.unitType = TYPE_NORMAL;
 
         newArmy.baseClass = new SwordsmanClass(newArmy, basePos, true);
         newArmy.currClass = newArmy.baseClass;
@@ -236,7 +236,7 @@ public class Army : Unit {
 
     internal void Upgrade()
     {
-        SoundManager.Instance.PlaySFX(GameEnum.SFX.Upgrade.ToString());
+        SoundManager.Instance.PlaySFX("Upgrade");
         hp = BaseHealth;
         if (OnUpgrade != null) OnUpgrade();
     }
@@ -295,7 +295,7 @@ public class Army : Unit {
 
     internal void Heal()
     {
-        SoundManager.Instance.PlaySFX(GameEnum.SFX.Upgrade.ToString());
+        SoundManager.Instance.PlaySFX("Upgrade");
 
         // Healing restores health to the current class's BaseHealth, the same value that Upgrade
         // uses.
@@ -345,7 +345,7 @@ public class Army : Unit {
 
         // A stored value of 0 hides the HP bar, and any other value shows it. If the key is
         // missing, PlayerPrefs returns 0, so the bar is hidden.
-        bool HPFlag = PlayerPrefs.GetInt(GameEnum.Setting.CharHP.ToString()) == 0 ? false : true;
+        bool HPFlag = PlayerPrefs.GetInt("CharHP") == 0 ? false : true;
         m.GetComponent<Transform>().Find("HPBar").gameObject.SetActive(HPFlag);
 
         return m;
@@ -382,7 +382,7 @@ public class Army : Unit {
         var a = rangeObject.AddComponent<Army>();
 
         a.unitName = Army.RandomMenName;
-        a.unitType = GameEnum.UnitType.Archer;
+        a.unitType = TYPE_ARCHER;
 
         a.baseClass = new ArcherClass(a, t);
         a.currClass = new SharpshooterClass(a, t);

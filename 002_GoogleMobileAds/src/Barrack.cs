@@ -26,7 +26,7 @@ public class Barrack : Tower
         // the 0.3 second wait.
         Health = 0;
 
-        SoundManager.Instance.PlaySFX(GameEnum.SFX.TowerDestroyed.ToString());
+        SoundManager.Instance.PlaySFX("TowerDestroyed");
 
         buildingEffect.SetActive(true);
         

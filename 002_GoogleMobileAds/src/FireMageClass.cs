@@ -171,7 +171,7 @@ public class FireMageClass : MageClass {
   }
   
   protected override GameObject CreateMagicAttackParticle() {
-    GameObject partObj = (GameObject)Instantiate(
+    GameObject partObj = (GameObject)UnityEngine.Object.Instantiate(
         Resources.Load("Prefabs/Particles/Character/FireMageAttack")
     );
     
@@ -194,8 +194,8 @@ public class FireMageClass : MageClass {
       
       // Unlock next unit
       PersonalManager personalMgr = PersonalManager.Instance;
-      if (!personalMgr.IsArmyHired((int)ArmyType.FIRE_WIZARD)) {
-        personalMgr.SetArmyHired((int)ArmyType.FIRE_WIZARD);
+      if (!personalMgr.IsArmyHired(9)) {
+        personalMgr.SetArmyHired(9);
       }
     }
     else {

@@ -189,7 +189,7 @@ public class FireWizardClass : FireMageClass {
   }
   
   protected override GameObject CreateMagicAttackParticle() {
-    GameObject partObj = (GameObject)Instantiate(
+    GameObject partObj = (GameObject)UnityEngine.Object.Instantiate(
         Resources.Load(
             "Prefabs/Particles/Character/FireWizardAttack"
         )

@@ -10,7 +10,6 @@ using System.Collections;
 using ObvoTo;
 using ObvoTo.GoogleSDK;
 using Facebook;
-using org.OpenRG;
 
 public class GameLoader : GameGUI {
 	

@@ -54,7 +54,7 @@ public class GoblinScout : EnemyArcher {
     /// truncates.
     /// </summary>
     protected override int ProcessDamage (Unit u, int dmg, AttackType element) {
-        if(u.Type == TYPE_MELEE) {
+        if(u.Type == TYPE_NORMAL) {
             dmg = (int)(dmg * 1.05f);
         }
 

@@ -36,7 +36,7 @@ public class GoblinThief : EnemyMelee {
     /// Melee attackers deal 5% more, with truncation: 19 becomes (int)19.95 = 19.
     /// </summary>
     protected override int ProcessDamage (Unit u, int dmg, AttackType element) {
-        if(u.Type == TYPE_MELEE) {
+        if(u.Type == TYPE_NORMAL) {
             dmg = (int)(dmg * 1.05f);
         }
 

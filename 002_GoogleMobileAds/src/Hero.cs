@@ -100,7 +100,7 @@ public abstract class Hero : Unit {
 		
 		this.idle = true;
 		
-		this.unitType = GameEnum.CharType.HERO;
+		this.unitType = TYPE_NORMAL;
 	}
 
 	// Use this for initialization

@@ -45,7 +45,7 @@ public class HeroArcher : Hero {
 		this.specialSpriteName = "btnArcherHeroSpecial";
 		this.specialName = "Meteo Bomb";
 
-		this.unitType = GameEnum.CharType.ARCHER;
+		this.unitType = TYPE_ARCHER;
 	}
 
 	// Use this for initialization

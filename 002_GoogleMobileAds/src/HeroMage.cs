@@ -59,7 +59,7 @@ public class HeroMage : Hero
 		skillName = "Laser Arrow";
 		specialSpriteName = "btnMageHeroSpecial";
 		specialName = "Laser Blast";
-		unitType = GameEnum.UnitType.MAGE_HERO;
+		unitType = TYPE_MAGE;
 	}
 
 	protected override void Start()

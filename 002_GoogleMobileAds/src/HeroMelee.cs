@@ -44,7 +44,7 @@ public class HeroMelee : Hero
 		skillName = "Flying Sword";
 		specialSpriteName = "btnKnightHeroSpecial";
 		specialName = "Sword Quake";
-		unitType = GameEnum.UnitType.NF_HERO;
+		unitType = TYPE_NORMAL;
 	}
 
 	protected override void Start()

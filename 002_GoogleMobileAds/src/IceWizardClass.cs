@@ -189,7 +189,7 @@ public class IceWizardClass : WaterMageClass {
   }
   
   protected override GameObject CreateMagicAttackParticle() {
-    GameObject partObj = (GameObject)Instantiate(
+    GameObject partObj = (GameObject)UnityEngine.Object.Instantiate(
         Resources.Load(
             "Prefabs/Particles/Character/IceWizardAttack"
         )

@@ -77,19 +77,19 @@ public class MainMenu : GameGUI
 		overlayTex.Apply();
 
 		closeGameButton = new GButton(string.Empty, gameSkin.GetStyle("buttonclose"));
-		closeGameButton.SetBounding(new Rect(GameGUI.SCREEN_WIDTH - 20 - 60, 20, 60, 60));
+		closeGameButton.SetBounding(new Rect(GameGUI.ORIGINAL_WIDTH - 20 - 60, 20, 60, 60));
 		closeGameButton.SetOnPressed(OnNonWP8);
 
 		backSlotButton = new GButton(string.Empty, gameSkin.GetStyle("buttonback"));
-		backSlotButton.SetBounding(new Rect(GameGUI.SCREEN_WIDTH - 20 - 60, 20, 60, 60));
+		backSlotButton.SetBounding(new Rect(GameGUI.ORIGINAL_WIDTH - 20 - 60, 20, 60, 60));
 		backSlotButton.SetOnPressed(OnNonWP8);
 
 		closeModeButton = new GButton(string.Empty, gameSkin.GetStyle("buttonclose"));
-		closeModeButton.SetBounding(new Rect(GameGUI.SCREEN_WIDTH - 163, 35, 60, 60));
+		closeModeButton.SetBounding(new Rect(GameGUI.ORIGINAL_WIDTH - 163, 35, 60, 60));
 		closeModeButton.SetOnPressed(OnNonWP8);
 
 		closeAboutButton = new GButton(string.Empty, gameSkin.GetStyle("buttonclose"));
-		closeAboutButton.SetBounding(new Rect(GameGUI.SCREEN_WIDTH - 164, 30, 60, 60));
+		closeAboutButton.SetBounding(new Rect(GameGUI.ORIGINAL_WIDTH - 164, 30, 60, 60));
 		closeAboutButton.SetOnPressed(OnNonWP8);
 
 		InitGUI();
@@ -142,7 +142,7 @@ public class MainMenu : GameGUI
 		playPanel.Add(aboutButton);
 
 		aboutBox = new GBox("About Own Kingdom", skin.GetStyle("boxselectmode"));
-		aboutBox.SetBounding(new Rect((GameGUI.SCREEN_WIDTH - 553) / 2, 45, 553, 390));
+		aboutBox.SetBounding(new Rect((GameGUI.ORIGINAL_WIDTH - 553) / 2, 45, 553, 390));
 		GLabel aboutText;
 		GUIStyle aboutTextStyle = new GUIStyle(skin.label);
 		aboutTextStyle.fontSize = 18;
@@ -202,7 +202,7 @@ public class MainMenu : GameGUI
 		settingsPanel.Add(sfxToggle);
 
 		socialPanel = new GContainer();
-		socialPanel.SetBounding(new Rect(GameGUI.SCREEN_WIDTH - 210 - 70, 410, 270, 60));
+		socialPanel.SetBounding(new Rect(GameGUI.ORIGINAL_WIDTH - 210 - 70, 410, 270, 60));
 
 		fbButton = new GButton(string.Empty, skin.GetStyle("buttonfb"));
 		fbButton.SetBounding(new Rect(70, 0, 60, 60));
@@ -224,7 +224,7 @@ public class MainMenu : GameGUI
 		InitRateUs();
 
 		saveDataPane = new GContainer();
-		saveDataPane.SetBounding(new Rect(0, 0, GameGUI.SCREEN_WIDTH, GameGUI.SCREEN_HEIGHT));
+		saveDataPane.SetBounding(new Rect(0, 0, GameGUI.ORIGINAL_WIDTH, GameGUI.ORIGINAL_HEIGHT));
 		{
 			GBox[] box = new GBox[3];
 			gameplayModeImages = new GImage[box.Length];
@@ -699,7 +699,7 @@ public class MainMenu : GameGUI
 		proudDesc += "\n- 3 preview levels available";
 		int proudLabelHeight = 200;
 
-		int posX = (SCREEN_WIDTH - 552) / 2;
+		int posX = (ORIGINAL_WIDTH - 552) / 2;
 		int posY = 45;
 
 		modeSelectionBox = new GBox("Select Mode", skin.GetStyle("boxselectmode"));

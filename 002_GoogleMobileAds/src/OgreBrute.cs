@@ -40,7 +40,7 @@ public class OgreBrute : EnemyMelee {
     /// Melee attackers deal 5% less: 40 becomes 38, and a hit of 1 becomes 0.
     /// </summary>
     protected override int ProcessDamage (Unit u, int dmg, AttackType element) {
-        if(u.Type == TYPE_MELEE) {
+        if(u.Type == TYPE_NORMAL) {
             dmg = (int)(dmg * 0.95f);
         }
 

@@ -36,7 +36,7 @@ public class Opening : GameGUI
 		style.fontStyle = FontStyle.Bold;
 
 		skipButton = new GButton("Skip", style);
-		skipButton.SetBounding(new Rect(GameGUI.SCREEN_WIDTH - 150, GameGUI.SCREEN_HEIGHT - 70, 100, 50));
+		skipButton.SetBounding(new Rect(GameGUI.ORIGINAL_WIDTH - 150, GameGUI.ORIGINAL_HEIGHT - 70, 100, 50));
 		skipButton.SetOnPressed(x => ToTutorial());
 
 		soundManager = Singleton<SoundManager>.Instance;

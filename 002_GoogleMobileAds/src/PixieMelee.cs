@@ -40,7 +40,7 @@ public abstract class PixieMelee : EnemyMelee {
             if (mainT != null) {
                 if (mainT.Row == Row) {
                     if (enemyBody.velocity.x == 0 && Position.x - mainT.Position.x > 1) {
-                        Forward();
+                        Forward(true);
                     }
                 } else {
                     // Other coroutines are stopped first so none fights the descent for velocity.
@@ -51,7 +51,7 @@ public abstract class PixieMelee : EnemyMelee {
                 Move(false);
             }
         } else if (enemyBody.velocity.x == 0) {
-            Forward();
+            Forward(true);
         }
 
         return targetUnit;
@@ -85,7 +85,7 @@ public abstract class PixieMelee : EnemyMelee {
         attackDelay = false;
         foot.SetActive(true);
 
-        Forward();
+        Forward(true);
 
         enabled = true;
     }

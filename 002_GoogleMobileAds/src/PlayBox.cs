@@ -6,6 +6,7 @@ using UnityEngine;
 /// </summary>
 public class PlayBox : MonoBehaviour
 {
+    internal const int CREATE_BARRACK = 0, CREATE_SWORDSMAN = 1, BLAST = 2, INVENTORY = 7;
     private bool[] initialButtonStates;
     private Transform boxTransform;
     private BoxCollider2D boxCollider;

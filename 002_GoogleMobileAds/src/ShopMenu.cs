@@ -166,7 +166,7 @@ public class ShopMenu : GameGUIBack {
 		inventoryLabels[4].SetTextOffset(-37,0);
 		inventoryPanel.Add(inventoryLabels[4]);
 		
-		DialogManager.Instance.ShowStaticMessage("Merchant",NORMAL_TEXT, (int)TextActor.Merchant, false);
+		DialogManager.Instance.ShowStaticMessage("Merchant",NORMAL_TEXT, DialogManager.MERCHANT_NORMAL, false);
 	}
 	
 	/// <summary>
@@ -228,7 +228,7 @@ public class ShopMenu : GameGUIBack {
 	
 	private void OnItemSelected(GButton b)
 	{
-		Singleton<SoundManager>.Instance.PlaySFX(SoundName.ButtonJelly);
+		Singleton<SoundManager>.Instance.PlaySFX("ButtonJelly");
 
 		// The pressed button is matched by reference to find its index; a button that is not in
 		// the array buys nothing.
@@ -268,7 +268,7 @@ public class ShopMenu : GameGUIBack {
 			// coroutine.
 			StopAllCoroutines();
 			thanksDuration=0;
-			DialogManager.Instance.ShowStaticMessage("Merchant",NOMONEY_TEXT, (int)TextActor.Merchant, false);
+			DialogManager.Instance.ShowStaticMessage("Merchant",NOMONEY_TEXT, DialogManager.MERCHANT_NORMAL, false);
 		}
 	}
 	
@@ -283,7 +283,7 @@ public class ShopMenu : GameGUIBack {
 			yield break;
 		}
 		
-		DialogManager.Instance.ShowStaticMessage("Merchant",THANKS_TEXT, (int)TextActor.MerchantTalking, false);
+		DialogManager.Instance.ShowStaticMessage("Merchant",THANKS_TEXT, DialogManager.MERCHANT_THANKS, false);
 		thanksDuration=THANKS_TIME;
 		while(thanksDuration>0)
 		{
@@ -293,6 +293,6 @@ public class ShopMenu : GameGUIBack {
 		
 		// After the timer runs out the same text is shown again with the Merchant actor instead of
 		// MerchantTalking, which stops the talking pose.
-		DialogManager.Instance.ShowStaticMessage("Merchant",THANKS_TEXT, (int)TextActor.Merchant, false);
+		DialogManager.Instance.ShowStaticMessage("Merchant",THANKS_TEXT, DialogManager.MERCHANT_NORMAL, false);
 	}
 }

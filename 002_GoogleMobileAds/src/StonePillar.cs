@@ -25,7 +25,7 @@ public class StonePillar : Barrack
         unitCollider = this.GetComponent<BoxCollider2D>();
 
         unitName = string.Empty;
-        unitType = GameEnum.UnitType.Obstacle;
+        unitType = TYPE_PILLAR;
 
         spriteRenderer = this.GetComponent<SpriteRenderer>();
         towerBody = unitTransform.GetComponent<Rigidbody2D>();

@@ -17,6 +17,7 @@ public abstract class Unit : MonoBehaviour {
 	internal const int TYPE_ARCHER = 2;
 	internal const int TYPE_MAGE = 3;
 	internal const int TYPE_PILLAR = 4;
+	internal const int TYPE_MOBILE = 5;
 	internal const float UNIT_WIDTH = 0.7f;
 	#endregion
 

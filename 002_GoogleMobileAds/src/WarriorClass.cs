@@ -132,17 +132,17 @@ public class WarriorClass : SwordsmanClass {
 		// else branch writes the Barbarian values back, so a locked sprite set by an earlier Init
 		// does not persist.
 		if (Singleton<GameManager>.Instance.MaxJob == 4) {
-			prices[(int)Level.TWO][0] = -1;
-			labelTexts[(int)Level.TWO][0] = "Max";
-			handlers[(int)Level.TWO][0] = CloseActionWindow;
+			prices[1][0] = -1;
+			labelTexts[1][0] = "Max";
+			handlers[1][0] = CloseActionWindow;
 			
-			SPRITE_NAMES[(int)Level.TWO][0] = "btnBuletLocked";
+			SPRITE_NAMES[1][0] = "btnBuletLocked";
 		}
 		else {
-			prices[(int)Level.TWO][0] = 700;
-			labelTexts[(int)Level.TWO][0] = "Barbarian";
-			handlers[(int)Level.TWO][0] = TryUpgradeBarbarian;
-			SPRITE_NAMES[(int)Level.TWO][0] = "btnBarbarian";
+			prices[1][0] = 700;
+			labelTexts[1][0] = "Barbarian";
+			handlers[1][0] = TryUpgradeBarbarian;
+			SPRITE_NAMES[1][0] = "btnBarbarian";
 		}
 	}
 	

@@ -8,7 +8,7 @@ namespace GameEnum{
 	/// Element passed to Unit.ApplyDamage, where NEUTRAL is the default.
 	/// </summary>
 	public enum AttackType {
-		NEUTRAL, FIRE, WATER, ICE, MJOLNIR, DARK, DARK_MJOLNIR, SKILL_NEUTRAL, LASER_BLAST
+		NEUTRAL, FIRE, WATER, ICE, MJOLNIR, DARK, DARK_MJOLNIR, SKILL_NEUTRAL, LASER_BLAST, ATK_MAGIC
 	}
 	public enum GameMode {
 		Story, KingChallenge, TakoChallenge, Tutorial
