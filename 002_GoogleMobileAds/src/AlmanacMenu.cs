@@ -392,8 +392,9 @@ public class AlmanacMenu : GameGUIBack
     }
 
     /// <summary>
-    /// Panel 1 gets enemy ids 0 to 15 as four columns of four (x 67 to 277, y 64 to 268). Panel 2
-    /// gets ids 16 to 22 as a row of four at y 64 and a row of three at y 132.
+    /// Panel 1 gets the first four kinds of each family as four columns of four (x 67 to 277, y 64
+    /// to 268). Panel 2 gets each family's fifth kind as a row of four at y 64 and the three bosses
+    /// as a row of three at y 132. Each button is locked by the enemy id GetEnemyId gives it.
     /// </summary>
     void InitEnemy(GUISkin skin)
     {
@@ -409,7 +410,7 @@ public class AlmanacMenu : GameGUIBack
 
             for (int i = 0; i < enemyAlmanacButtons[page].Length; i++)
             {
-                bool unlocked = personalManager.IsEnemyEncountered(enemies);
+                bool unlocked = personalManager.IsEnemyEncountered(page * 5 + i);
                 if (unlocked)
                 {
                     enemyAlmanacButtons[page][i] = CreateAlmanacButton(
@@ -442,7 +443,7 @@ public class AlmanacMenu : GameGUIBack
 
             for (int i = 0; i < enemyAlmanacButtons[page].Length; i++)
             {
-                bool unlocked = personalManager.IsEnemyEncountered(enemies);
+                bool unlocked = personalManager.IsEnemyEncountered(page == 4 ? i * 5 + 4 : 20 + i);
                 if (unlocked)
                 {
                     enemyAlmanacButtons[page][i] = CreateAlmanacButton(

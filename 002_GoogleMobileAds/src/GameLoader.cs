@@ -99,7 +99,7 @@ public class GameLoader : GameGUI {
 		splash = true;
 		
 		if (GameSettings.Bgm) {
-			SoundManager.Instance.PlayBGM("OwnGames", false);
+			SoundManager.Instance.PlayBGM("BelraLin", false);
 		}
 		
 		// The splash stays up for 2.5 seconds; then the main menu scene replaces this one.

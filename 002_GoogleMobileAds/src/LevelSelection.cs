@@ -1166,6 +1166,7 @@ public class LevelSelection : GameGUI
                 int star = personalManager.GetLevel(i);
                 bool completed = (star >= 0);
                 storyStampImage.Visible = completed;
+                if (completed) storyStampImage.Image = storyStampTex[star];
 
                 // Challenges are offered only in proud mode and only for a completed level;
                 // otherwise the buttons are hidden and the unavailable images shown.
@@ -1181,7 +1182,6 @@ public class LevelSelection : GameGUI
                 if (completed) {
                     kingStampImage.Visible = personalManager.GetKingChallenge(i);
                     takoStampImage.Visible = personalManager.GetTakoChallenge(i);
-                    storyStampImage.Image = storyStampTex[star];
                 }
                 else {
                     kingStampImage.Visible = false;

@@ -66,6 +66,7 @@ public class Opening : GameGUI
 
 		if (bgm != null)
 			soundManager.PlayBGM(bgm, true);
+		StartCoroutine(StartInvasion());
 	}
 	private IEnumerator StartInvasion()
 	{

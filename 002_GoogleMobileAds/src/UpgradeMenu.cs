@@ -1,7 +1,7 @@
 /*
  * Shows a six-row upgrade tree of image buttons, lets the player pick one upgrade, preview its
  * star cost and description, and then unlock it or wipe every unlock. Start builds the GUIStyles
- * once per process and keeps them in static arrays, then InitUI builds the widgets, their layout
+ * on each open and keeps them in static arrays, then InitUI builds the widgets, their layout
  * and the text table, and DrawGUI paints them each frame. Tree presses go to OnPressed, which
  * records the chosen row and column. The Upgrade and Reset buttons both go to OnUpgrade, which
  * asks PersonalManager to unlock or reset and recolours the affected styles through EnableButton.
@@ -51,9 +51,8 @@ public class UpgradeMenu : GameGUIBack
     {
         GUISkin skin = GameGUI.Skin;
         personalManager = PersonalManager.Instance;
-        // Runs once per process; later opens reuse the static styles, whose backgrounds
-        // EnableButton has kept in step with unlocks and resets.
-        if (upgradeStyles==null)
+        // Built on each open from the slot in use, so a slot continued after another one shows
+        // its own unlocks; EnableButton keeps them in step with unlocks and resets while open.
         {
             GUIStyle buttonStyle = skin.GetStyle("buttonfb");
             upgradeStyles = new GUIStyle[6][];

@@ -3,7 +3,8 @@
  * by their velocity and gravity; a falling body stops on top of a solid (non-trigger) collider
  * under it; and OnTriggerEnter2D, OnTriggerStay2D and OnTriggerExit2D go to both objects while two
  * enabled colliders on active objects overlap, one of them a trigger and one with a body. Boxes
- * come from center and size, scaled, without rotation.
+ * come from center and size, scaled, without rotation. Colliders on layers set to ignore each other
+ * (the project's layer collision matrix, IgnoreLayerCollision) neither meet nor hold each other up.
  */
 using System;
 using System.Collections.Generic;
@@ -35,8 +36,12 @@ namespace UnityEngine
 
 		internal virtual Rect Box { get { Vector3 p = transform.position; return new Rect(p.x, p.y, 0, 0); } }
 
+		/// <summary>A disabled collider, or one on an inactive object, is not in the physics world and overlaps nothing.</summary>
 		public bool OverlapPoint(Vector2 point)
 		{
+			if (!Live) {
+				return false;
+			}
 			Rect b = Box;
 			return point.x >= b.x && point.x <= b.xMax && point.y >= b.y && point.y <= b.yMax;
 		}
@@ -64,6 +69,14 @@ namespace UnityEngine
 		public static Vector2 gravity { get; set; } = new Vector2(0, -9.81f);
 
 		private static HashSet<KeyValuePair<Collider2D, Collider2D>> contacts = new HashSet<KeyValuePair<Collider2D, Collider2D>>();
+		private static readonly bool[,] ignored = new bool[32, 32];
+
+		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+		{
+			ignored[layer1, layer2] = ignored[layer2, layer1] = ignore;
+		}
+
+		public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return ignored[layer1, layer2]; }
 
 		private static bool Overlap(Rect a, Rect b)
 		{
@@ -78,18 +91,20 @@ namespace UnityEngine
 					colliders.Add(c);
 				}
 			}
+			List<Rigidbody2D> owners = colliders.ConvertAll(c => c.attachedRigidbody);
 			foreach (Rigidbody2D body in Object.FindObjectsOfType<Rigidbody2D>()) {
 				if (!body.isKinematic) {
-					Move(body, colliders, dt);
+					Move(body, colliders, owners, dt);
 				}
 			}
+			List<Rect> boxes = colliders.ConvertAll(c => c.Box);
+			List<int> layers = colliders.ConvertAll(c => c.gameObject.layer);
 			HashSet<KeyValuePair<Collider2D, Collider2D>> now = new HashSet<KeyValuePair<Collider2D, Collider2D>>();
 			for (int i = 0; i < colliders.Count; i++) {
 				Collider2D a = colliders[i];
-				Rigidbody2D ab = a.attachedRigidbody;
 				for (int j = i + 1; j < colliders.Count; j++) {
 					Collider2D b = colliders[j];
-					if ((a.isTrigger || b.isTrigger) && (ab != null || b.attachedRigidbody != null) && ab != b.attachedRigidbody && Overlap(a.Box, b.Box)) {
+					if ((a.isTrigger || b.isTrigger) && ((object)owners[i] != null || (object)owners[j] != null) && (object)owners[i] != owners[j] && !ignored[layers[i], layers[j]] && Overlap(boxes[i], boxes[j])) {
 						now.Add(new KeyValuePair<Collider2D, Collider2D>(a, b));
 					}
 				}
@@ -105,7 +120,7 @@ namespace UnityEngine
 			contacts = now;
 		}
 
-		private static void Move(Rigidbody2D body, List<Collider2D> colliders, float dt)
+		private static void Move(Rigidbody2D body, List<Collider2D> colliders, List<Rigidbody2D> owners, float dt)
 		{
 			if (!body.gameObject.activeInHierarchy) {
 				return;
@@ -114,21 +129,18 @@ namespace UnityEngine
 			Vector3 pos = body.transform.position;
 			Vector3 next = pos + (Vector3)(v * dt);
 			if (v.y < 0) {
-				List<Collider2D> own = new List<Collider2D>();
-				foreach (Collider2D c in colliders) {
-					if (!c.isTrigger && c.attachedRigidbody == body) {
-						own.Add(c);
-					}
-				}
 				float lift = float.NegativeInfinity;
-				foreach (Collider2D mine in own) {
-					Rect box = mine.Box;
+				for (int i = 0; i < colliders.Count; i++) {
+					if (colliders[i].isTrigger || (object)owners[i] != body) {
+						continue;
+					}
+					Rect box = colliders[i].Box;
 					float fall = next.y - pos.y;
-					foreach (Collider2D other in colliders) {
-						if (other.isTrigger || other.attachedRigidbody == body) {
+					for (int j = 0; j < colliders.Count; j++) {
+						if (colliders[j].isTrigger || (object)owners[j] == body || ignored[colliders[i].gameObject.layer, colliders[j].gameObject.layer]) {
 							continue;
 						}
-						Rect o = other.Box;
+						Rect o = colliders[j].Box;
 						bool across = box.x + (next.x - pos.x) < o.xMax && o.x < box.xMax + (next.x - pos.x);
 						if (across && box.y >= o.yMax - 0.001f && box.y + fall < o.yMax) {
 							lift = Math.Max(lift, o.yMax - (box.y + fall));
