@@ -29,8 +29,8 @@ public class Harness : IDisposable
 		Scenes.Register();
 	}
 
-	/// <summary>The scripts whose static state outlives a scene, and that state as the process began with it.</summary>
-	private static readonly Type[] kept = { typeof(PersonalManager), typeof(LevelSelection), typeof(MainMenu), typeof(IAPShopMenu), typeof(OpenIABHelper), typeof(GameManager) };
+	/// <summary>The scripts (and the billing events they subscribe) whose static state outlives a scene, and that state as the process began with it.</summary>
+	private static readonly Type[] kept = { typeof(PersonalManager), typeof(LevelSelection), typeof(MainMenu), typeof(IAPShopMenu), typeof(OpenIABHelper), typeof(GameManager), typeof(OpenIABEventManager), typeof(ObvoTo.GoogleSDK.AdManager) };
 	private static Dictionary<FieldInfo, object> fresh;
 
 	/// <summary>Puts that state back as a fresh start of the player has it.</summary>
