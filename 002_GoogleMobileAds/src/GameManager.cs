@@ -288,6 +288,15 @@ public class GameManager : Singleton<GameManager>
 	#endregion
 
 	#region Start of the battle
+	/// <summary>
+	/// Leaving the battle: the scene change removes this manager. Until then it stays the instance,
+	/// so the units still finishing during the transition find it instead of making a new one.
+	/// </summary>
+	internal new void DestroyInstance()
+	{
+		enabled = false;
+	}
+
 	private void Awake()
 	{
 		instance = this;
@@ -349,7 +358,7 @@ public class GameManager : Singleton<GameManager>
 	private void ApplyUpgrades(PersonalManager pm)
 	{
 		bool[] up = pm.GetUpgradeStates(PersonalManager.UPGRADE_SWORDSMAN);
-		SwordsmanClass.HealthMod = ArmyClass.DEFAULTMOD + (up[0] ? 0.1f : 0f) + (up[2] ? 0.3f : 0f);
+		SwordsmanClass.HealthMod = ArmyClass.DEFAULTMOD + ((up[0] ? 10 : 0) + (up[2] ? 30 : 0)) / 100f;
 		SwordsmanClass.DefenseMod = up[1] ? 1.2f : ArmyClass.DEFAULTMOD;
 		SwordsmanClass.AttackMod = up[3] ? 1.2f : ArmyClass.DEFAULTMOD;
 
@@ -376,6 +385,8 @@ public class GameManager : Singleton<GameManager>
 		GameObject icon = GameObject.Find("SpawnWaveButton");
 		spawnWaveButton = new PanelButton(icon, icon.GetComponent<SpriteRenderer>().sprite);
 		spawnWaveButton.SetActionListener(ToggleSpawnWindow);
+		// The panel disables itself on wake; enabling it lets its Start set up the buttons.
+		PlayBoxUI.enabled = true;
 
 		swordsmanSelectors = new SwordsmanSelector[swordsmen.Length];
 		for (int i = 0; i < swordsmanSelectors.Length; i++)
@@ -756,6 +767,11 @@ public class GameManager : Singleton<GameManager>
 	#region Gold and crystals
 	internal bool UseMoney(int price)
 	{
+		// The tutorial leads through more purchases than its starting gold pays for: there they are free.
+		if (Tutorial)
+		{
+			return true;
+		}
 		if (gold < price)
 		{
 			return false;

@@ -212,7 +212,7 @@ if(e!=null){Vector2 magicPos=(Vector2)unitTransform.position;
 magicPos.x+=0.500000f;
 magicPos.y+=0.350000f;
 magicTransform.position=((Vector3)magicPos);
-Singleton<SoundManager>.Instance.PlayBGM(magicAttackSFX,true);
+Singleton<SoundManager>.Instance.PlaySFX(magicAttackSFX);
 PlayAttack();
 yield return new WaitForSeconds(0.2f);
 magicObject.SetActive(true);

@@ -1,8 +1,8 @@
 /*
  * Stand-in for the Google Mobile Ads Android interstitial client that GoogleMobileAdsClientFactory
  * builds. A hidden object, kept across scene loads, drives its frames: a load gives a blank ad on
- * the next frame; a shown ad closes on the next tap (a touch that begins on a later frame) or
- * after CloseSeconds of real time. Each step is printed and reported to the listener.
+ * the next frame; a shown ad lies over the game and closes on the next tap, which the game does
+ * not see, or after CloseSeconds of real time. Each step is printed and reported to the listener.
  */
 using System.Collections;
 using UnityEngine;
@@ -19,6 +19,7 @@ namespace GoogleMobileAds.Android
 		private GameObject view;
 		private AdFrames frames;
 		private bool loaded;
+		private bool tapped;
 
 		public AndroidInterstitialClient(IAdListener listener)
 		{
@@ -53,6 +54,8 @@ namespace GoogleMobileAds.Android
 		public void ShowInterstitial()
 		{
 			loaded = false;
+			tapped = false;
+			Player.Overlay = () => tapped = true;
 			Debug.Log("[ads] interstitial shown");
 			frames.StartCoroutine(Close());
 		}
@@ -70,19 +73,10 @@ namespace GoogleMobileAds.Android
 			float closeAt = Time.realtimeSinceStartup + CloseSeconds;
 			do {
 				yield return null;
-			} while (!Tapped() && Time.realtimeSinceStartup < closeAt);
+			} while (!tapped && Time.realtimeSinceStartup < closeAt);
+			Player.Overlay = null;
 			Debug.Log("[ads] interstitial closed");
 			listener.FireAdClosed();
-		}
-
-		private static bool Tapped()
-		{
-			foreach (Touch touch in Input.touches) {
-				if (touch.phase == TouchPhase.Began) {
-					return true;
-				}
-			}
-			return false;
 		}
 	}
 

@@ -2,7 +2,9 @@
  * Stand-in for the engine's assets and built-in components. Nothing is rendered or heard: the
  * renderers, text meshes, animators, animations, particle systems and audio sources keep their
  * state (sprite, colour, text, animator state, clip playing) so the player's `screen` command and
- * the tests can read it. Music and effect changes are printed. Assets are blank placeholders.
+ * the tests can read it. Music and effect changes are printed. Assets are blank placeholders (a
+ * sprite made with Sprite.Create has the size asked for); an animator sends the animation events
+ * its controller names for a state, as the state's clip would.
  */
 using System.Collections.Generic;
 
@@ -29,10 +31,20 @@ namespace UnityEngine
 		public void Apply() { }
 	}
 
-	/// <summary>Blank sprites are one world unit square, centred.</summary>
+	/// <summary>Blank sprites are one world unit square, centred, unless made to a size with Create.</summary>
 	public class Sprite : Object
 	{
-		public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(1, 1, 0)); } }
+		private Bounds size = new Bounds(Vector3.zero, new Vector3(1, 1, 0));
+
+		public Bounds bounds { get { return size; } }
+
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100)
+		{
+			Sprite s = new Sprite();
+			Vector3 extent = new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0);
+			s.size = new Bounds(Vector3.Scale(new Vector3(0.5f - pivot.x, 0.5f - pivot.y, 0), extent), extent);
+			return s;
+		}
 	}
 
 	public class AudioClip : Object
@@ -41,8 +53,16 @@ namespace UnityEngine
 		public float length { get { return 1; } }
 	}
 
+	/// <summary>Its clips are blank; an animation event a clip would carry is named with AddEvent.</summary>
 	public class RuntimeAnimatorController : Object
 	{
+		internal readonly Dictionary<int, KeyValuePair<float, string>> events = new Dictionary<int, KeyValuePair<float, string>>();
+
+		/// <summary>That long into the state, the function is sent to the scripts on the animator's object.</summary>
+		public void AddEvent(string state, float time, string function)
+		{
+			events[Animator.StringToHash(state)] = new KeyValuePair<float, string>(time, function);
+		}
 	}
 
 	public class Renderer : Component
@@ -101,10 +121,12 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>Keeps the state it was told to play; a state "ends" a second after it starts.</summary>
+	/// <summary>Keeps the state it was told to play; a state "ends" a second after it starts. Its controller's events are sent as their time comes.</summary>
 	public class Animator : Behaviour
 	{
 		private readonly Dictionary<int, object> parameters = new Dictionary<int, object>();
+		private string pendingEvent;
+		private float eventTime;
 
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 		public float speed { get; set; } = 1;
@@ -112,7 +134,25 @@ namespace UnityEngine
 
 		public static int StringToHash(string name) { return name.GetHashCode(); }
 
-		public void Play(int stateNameHash) { currentState = stateNameHash; }
+		public void Play(int stateNameHash)
+		{
+			currentState = stateNameHash;
+			KeyValuePair<float, string> e = new KeyValuePair<float, string>();
+			pendingEvent = runtimeAnimatorController != null && runtimeAnimatorController.events.TryGetValue(stateNameHash, out e) ? e.Value : null;
+			eventTime = Time.time + e.Key;
+		}
+
+		private void Update()
+		{
+			if (pendingEvent != null && Time.time >= eventTime) {
+				string function = pendingEvent;
+				pendingEvent = null;
+				foreach (MonoBehaviour b in GetComponents<MonoBehaviour>()) {
+					Engine.Send(b, function);
+				}
+			}
+		}
+
 		public void Play(string stateName) { Play(StringToHash(stateName)); }
 		public void SetTrigger(int id) { parameters[id] = true; }
 		public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }

@@ -75,6 +75,7 @@ namespace UnityEngine
 			Time.Reset();
 			Input.Reset();
 			HasQuit = false;
+			Overlay = null;
 			Exceptions.Clear();
 			pendingLevel = -1;
 			RequestLoad(scene);
@@ -136,9 +137,19 @@ namespace UnityEngine
 			Frames(Mathf.CeilToInt(seconds / FrameStep));
 		}
 
+		/// <summary>Something shown over the game, such as an ad, that takes the next tap instead of the game.</summary>
+		public static Action Overlay;
+
 		/// <summary>A tap at a point of the 800x480 screen, y down: a press, then a release on the next frame.</summary>
 		public static void Tap(float x, float y)
 		{
+			if (Overlay != null) {
+				Action overlay = Overlay;
+				Overlay = null;
+				overlay();
+				Frames(2);
+				return;
+			}
 			Input.Press(new Vector2(x, y));
 			Frame();
 			Input.Release(new Vector2(x, y));
