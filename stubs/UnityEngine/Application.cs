@@ -100,7 +100,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Player.Print(message == null ? "Null" : message.ToString()); }
-		public static void LogWarning(object message) { Player.Print("Warning: " + message); }
 		public static void LogError(object message) { Player.Print("Error: " + message); }
 
 		public static void LogException(Exception e)
@@ -230,8 +229,6 @@ namespace UnityEngine
 			Write();
 		}
 
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void Save() { Write(); }
 	}
 
 	/// <summary>Reads file:// URLs at once; a missing file gives an error text.</summary>

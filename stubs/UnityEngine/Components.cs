@@ -158,8 +158,6 @@ namespace UnityEngine
 		public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
 		public void SetBool(int id, bool value) { parameters[id] = value; }
 		public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
-		public void SetInteger(int id, int value) { parameters[id] = value; }
-		public void SetFloat(int id, float value) { parameters[id] = value; }
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return new AnimatorStateInfo(); }
 

@@ -21,7 +21,6 @@ namespace UnityEngine
 			set { objectName = value; }
 		}
 
-		public int GetInstanceID() { return id; }
 
 		private static bool Alive(Object o) { return !ReferenceEquals(o, null) && !o.destroyed; }
 
@@ -47,13 +46,6 @@ namespace UnityEngine
 		{
 			if (Alive(obj)) {
 				Engine.QueueDestroy(obj, t);
-			}
-		}
-
-		public static void DestroyImmediate(Object obj)
-		{
-			if (Alive(obj)) {
-				Engine.DestroyNow(obj);
 			}
 		}
 
@@ -249,25 +241,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			GameObject[] all = FindGameObjectsWithTag(tag);
-			return all.Length > 0 ? all[0] : null;
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> list = new List<GameObject>();
-			foreach (GameObject go in Engine.SceneObjects()) {
-				if (go.tag == tag && go.activeInHierarchy) {
-					list.Add(go);
-				}
-			}
-			return list.ToArray();
-		}
 	}
 
 	public class Component : Object
@@ -291,10 +264,7 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return owner.GetComponentsInChildren<T>(includeInactive); }
 
 		public Renderer renderer { get { return owner.GetComponent<Renderer>(); } }
-		public Rigidbody2D rigidbody2D { get { return owner.GetComponent<Rigidbody2D>(); } }
-		public Collider2D collider2D { get { return owner.GetComponent<Collider2D>(); } }
 		public Animation animation { get { return owner.GetComponent<Animation>(); } }
-		public ParticleSystem particleSystem { get { return owner.GetComponent<ParticleSystem>(); } }
 		public AudioSource audio { get { return owner.GetComponent<AudioSource>(); } }
 	}
 
@@ -336,7 +306,6 @@ namespace UnityEngine
 
 		public void Invoke(string methodName, float time) { Engine.StartCoroutine(this, Engine.InvokeLater(this, methodName, time), null); }
 
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class Transform : Component, IEnumerable
@@ -348,9 +317,7 @@ namespace UnityEngine
 		private Vector3 localScl = Vector3.one;
 
 		public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
-		public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
 		public Vector3 localScale { get { return localScl; } set { localScl = value; } }
-		public Vector3 localEulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value); } }
 
 		public Vector3 position {
 			get { return parentTransform == null ? localPos : parentTransform.TransformPoint(localPos); }
@@ -449,7 +416,6 @@ namespace UnityEngine
 			return t;
 		}
 
-		public Transform FindChild(string path) { return Find(path); }
 
 		public void Translate(Vector3 v) { position += rotation * v; }
 		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }

@@ -52,7 +52,7 @@ namespace UnityEngine
 	public class BoxCollider2D : Collider2D
 	{
 		public Vector2 center { get; set; }
-		public Vector2 size { get; set; } = Vector2.one;
+		public Vector2 size { get; set; } = new Vector2(1, 1);
 
 		internal override Rect Box {
 			get {
@@ -76,7 +76,6 @@ namespace UnityEngine
 			ignored[layer1, layer2] = ignored[layer2, layer1] = ignore;
 		}
 
-		public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return ignored[layer1, layer2]; }
 
 		private static bool Overlap(Rect a, Rect b)
 		{

@@ -45,7 +45,6 @@ namespace UnityEngine
 			scenes[index] = new KeyValuePair<string, Action>(name, build);
 		}
 
-		internal static int SceneCount { get { return scenes.Count; } }
 
 		internal static void RequestLoad(int index)
 		{
