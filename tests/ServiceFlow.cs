@@ -36,6 +36,14 @@ internal static class ServiceFlow
 		return pm;
 	}
 
+	/// <summary>From the map, the shop and its "+": the crystal store.</summary>
+	internal static void ToCrystalStore(Harness h)
+	{
+		Go(h, "buttonshop");
+		h.Tap("buttonplus");
+		Assert.True(Until(() => h.Shows("More Diamonds?"), 1));
+	}
+
 	/// <summary>The store's popup after a paid purchase, closed with OK.</summary>
 	internal static void Paid(Harness h)
 	{

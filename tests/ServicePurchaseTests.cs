@@ -52,9 +52,7 @@ public class ServicePurchaseTests
 			Seed(GameEnum.GameplayMode.CLASSIC, 0, 3);
 			ToMainMenu(h);
 			ToMap(h);
-			Go(h, "buttonshop");
-			h.Tap("buttonplus");
-			Assert.True(Until(() => h.Shows("More Diamonds?"), 1));
+			ToCrystalStore(h);
 			foreach (string pack in new[] { "Sack", "Bag", "Chest" }) {
 				Assert.True(h.Shows(pack + " of Diamonds\n\nonly " + OnePF.OpenIAB.PriceText));
 			}
@@ -134,9 +132,7 @@ public class ServicePurchaseTests
 			Seed(GameEnum.GameplayMode.CLASSIC, 0, 3);
 			ToMainMenu(h);
 			ToMap(h);
-			Go(h, "buttonshop");
-			h.Tap("buttonplus");
-			Assert.True(Until(() => h.Shows("More Diamonds?"), 1));
+			ToCrystalStore(h);
 			h.Tap("Buy", 1);
 			Paid(h);
 			Assert.Single(h.Output.FindAll(line => line == "[billing] consume sku Diamond2"));

@@ -15,7 +15,7 @@
 using System;
 using UnityEngine;
 
-/// <summary>The battle stand-in's layers, with the project's collision matrix, and small builders.</summary>
+/// <summary>The battle stand-in's layers, with the project's collision matrix, and small builders the menu scenes use too.</summary>
 internal static class Battle
 {
 	internal const float TowerWidth = 83f / 70;
@@ -62,7 +62,7 @@ internal static class Battle
 	internal static GameObject Art(string name, Transform parent = null, float x = 0, float y = 0, int layer = -1)
 	{
 		GameObject go = Obj(name, parent, x, y, layer);
-		go.AddComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Sprites/Battle/" + name);
+		go.AddComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Sprites/" + name);
 		return go;
 	}
 

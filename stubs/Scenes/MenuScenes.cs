@@ -19,23 +19,6 @@ public static partial class Scenes
 		Player.RegisterScene(9, "AchievementMenu", () => Menu<AchievementMenu>("AchievementMenu"));
 	}
 
-	/// <summary>An object with a blank sprite, under a parent or at the root.</summary>
-	private static GameObject Sprite(string name, Transform parent = null)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent;
-		go.AddComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Sprites/" + name);
-		return go;
-	}
-
-	/// <summary>A sprite with an Animator, as each actor of the prologue is.</summary>
-	private static GameObject Actor(string name, Transform parent = null)
-	{
-		GameObject go = Sprite(name, parent);
-		go.AddComponent<Animator>();
-		return go;
-	}
-
 	private static void Menu<T>(string name) where T : Component
 	{
 		MainCamera();
@@ -45,14 +28,14 @@ public static partial class Scenes
 	private static void Opening()
 	{
 		MainCamera();
-		Actor("BGDark");
-		Sprite("Ground");
-		Transform king = Actor("EvilKing").transform;
-		Actor("Eye", king);
-		Actor("Jaw", king);
-		Actor("Princess");
+		Battle.Anim("BGDark");
+		Battle.Art("Ground");
+		Transform king = Battle.Anim("EvilKing").transform;
+		Battle.Anim("Eye", king);
+		Battle.Anim("Jaw", king);
+		Battle.Anim("Princess");
 		for (int i = 1; i <= 3; i++) {
-			Actor("Enemy" + i);
+			Battle.Anim("Enemy" + i);
 		}
 		Add<Opening>("Opening").bgm = Resources.Load<AudioClip>("Sounds/BGM/Opening");
 	}
@@ -60,15 +43,15 @@ public static partial class Scenes
 	private static void MainMenu()
 	{
 		MainCamera();
-		Sprite("BGMenu");
-		Sprite("Logo");
+		Battle.Art("BGMenu");
+		Battle.Art("Logo");
 		Add<MainMenu>("MainMenu");
 	}
 
 	private static void LevelSelection()
 	{
 		MainCamera();
-		Sprite("CastleDark");
+		Battle.Art("CastleDark");
 		Add<LevelSelection>("LevelSelection");
 	}
 }

@@ -76,7 +76,6 @@ namespace UnityEngine
 			ignored[layer1, layer2] = ignored[layer2, layer1] = ignore;
 		}
 
-
 		private static bool Overlap(Rect a, Rect b)
 		{
 			return a.x < b.xMax && b.x < a.xMax && a.y < b.yMax && b.y < a.yMax;
