@@ -378,7 +378,12 @@ public class BattleTests
 			TapBox(7);
 			TapWorld(4.61f, 0.35f);
 			Assert.True(h.Shows("I Need It Now!"));
-			h.Tap("buttonclose");
+			h.Tap("Buy");
+			Assert.True(MenuFlow.Until(() => h.Shows("More Diamonds?"), 1));
+			// Back closes the crystal store, then the offer.
+			Player.Key(KeyCode.Escape);
+			Assert.True(MenuFlow.Until(() => !h.Shows("More Diamonds?") && h.Shows("I Need It Now!"), 1));
+			Player.Key(KeyCode.Escape);
 			Player.Frame();
 			Assert.Equal(1, Time.timeScale);
 		}
@@ -488,6 +493,13 @@ public class BattleTests
 			UnityEngine.Random.seed = 1;
 			MenuFlow.Go(h, "Continue");
 			Assert.Equal("LevelSelection", Application.loadedLevelName);
+			// Tako's talk on the way to level 2, once.
+			Assert.True(MenuFlow.Until(() => h.Shows("Tako"), 5));
+			for (int i = 0; i < 12 && !DialogManager.Instance.IsDone; i++) {
+				Player.Key(KeyCode.Escape);
+			}
+			Player.Wait(4);
+			Assert.False(h.Shows("Tako"));
 		}
 	}
 

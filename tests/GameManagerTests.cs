@@ -60,7 +60,12 @@ public class GameManagerTests
 				for (int i = 0; i < 9; i++) {
 					p.AddItem(GameEnum.ShopItem.PENDANT);
 				}
+				// Three later levels won too: this win is the slot's sixth completion.
+				for (int i = 3; i < 6; i++) {
+					p.CompleteStory(i, 3, 0, 0, 0, 0, 0, p.Inventory, 0, 0, 0);
+				}
 			});
+			Assert.False(pm.IsProudUnlocked());
 			Assert.Equal(-1, pm.SelectedHero);
 			int waves = GameLevel.GetClassicLevel(2).NumberWaves;
 			for (int i = 0; i < waves + 3 && GameManager.Instance.Playing; i++) {
@@ -83,6 +88,7 @@ public class GameManagerTests
 			// The first win of the third level grants the knight and opens the hero room.
 			Assert.Equal(0, pm.SelectedHero);
 			Assert.True(pm.IsHeroUnlocked(0));
+			Assert.True(pm.IsProudUnlocked());
 		}
 	}
 
@@ -113,8 +119,6 @@ public class GameManagerTests
 			GameManager.Boss.Health = 1;
 			Assert.True(MenuFlow.Until(() => gm.Win, 10));
 			Assert.Equal(0, GameManager.ConsecutiveLose);
-			// The last Classic level won: Proud mode opens.
-			Assert.True(pm.IsProudUnlocked());
 		}
 	}
 }

@@ -83,6 +83,17 @@ public class MenuScreensTests
 			Assert.Equal("AchievementMenu", Application.loadedLevelName);
 			Assert.Equal(52, AchievementManager.Instance.GetAchievements().Length);
 			Assert.True(h.Shows("?????") && h.Shows("Build 50 Barracks"));
+			// Flings stop at either end of the list.
+			for (int i = 0; i < 4; i++) {
+				Player.Drag(400, 450, 400, 100);
+			}
+			Player.Wait(3);
+			Assert.True(h.Shows("Defeat Harpie with no tower destroyed"));
+			for (int i = 0; i < 2; i++) {
+				Player.Drag(400, 10, 400, 340);
+			}
+			Player.Wait(3);
+			Assert.True(h.Shows("Build 50 Barracks"));
 			h.Tap("UI/Achievement/btnPlayService");
 			Assert.True(h.Printed("[achievements] shown"));
 			Go(h, "buttonback");

@@ -43,6 +43,10 @@ public class GameManager : Singleton<GameManager>
 	/// The first win of this story level (Forest Crossroads) opens the hero room with the knight.
 	/// </summary>
 	private const int HERO_ROOM_LEVEL = 2;
+	/// <summary>
+	/// The completions (levels and challenges) at which PersonalManager.GetSavePreview unlocks Proud mode.
+	/// </summary>
+	private const int PROUD_COMPLETIONS = 6;
 
 	/// <summary>
 	/// Prefab names under Prefabs/Enemies, by enemy id in AlmanacMenu's order; ids 0-19 come in
@@ -418,7 +422,12 @@ public class GameManager : Singleton<GameManager>
 		if (Input.GetKeyDown(KeyCode.Escape))
 		{
 			GUIManager gui = GUIManager.Instance;
-			if (gui.enabled)
+			if (PopupBuy.Showing)
+			{
+				// The offer takes Back first, also while its crystal store is open over it.
+				PopupBuy.OnBack();
+			}
+			else if (gui.enabled)
 			{
 				// PauseMenu leaves Back to its owner, which resumes.
 				if (!gui.OnBackPressed() && pauseMenuShown)
@@ -1139,29 +1148,33 @@ public class GameManager : Singleton<GameManager>
 	}
 
 	/// <summary>
-	/// One-time notices of the map after a first story win: Tako's talk after the first level, the
-	/// hero room, and the end of Classic with Proud mode unlocked.
+	/// One-time notices of the map after a first story win: the hero room, Proud mode unlocked by
+	/// the win that brings the slot to the completions GetSavePreview counts, and the end of Classic.
 	/// </summary>
 	private void SetMapNotices(PersonalManager pm)
 	{
-		if (level == 0)
-		{
-			LevelSelection.LevelDialog = 1;
-		}
 		if (level == HERO_ROOM_LEVEL && pm.SelectedHero < 0)
 		{
 			pm.UnlockHero(0);
 			pm.SelectHero(0);
 			LevelSelection.ShowHeroInfo = true;
 		}
+		int completions = 1;
+		for (int i = 0; i < pm.MaxStar / 3; i++)
+		{
+			if (pm.GetLevel(i) >= 0)
+			{
+				completions += 1 + (pm.GetKingChallenge(i) ? 1 : 0) + (pm.GetTakoChallenge(i) ? 1 : 0);
+			}
+		}
+		if (completions >= PROUD_COMPLETIONS && !pm.IsProudUnlocked())
+		{
+			pm.UnlockProudMode();
+			LevelSelection.ShowProudInfo = true;
+		}
 		if (level == 9 && !pm.ProudMode)
 		{
 			LevelSelection.ShowVictoryClassic = true;
-			if (!pm.IsProudUnlocked())
-			{
-				pm.UnlockProudMode();
-				LevelSelection.ShowProudInfo = true;
-			}
 		}
 	}
 
