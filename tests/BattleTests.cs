@@ -495,9 +495,7 @@ public class BattleTests
 			Assert.Equal("LevelSelection", Application.loadedLevelName);
 			// Tako's talk on the way to level 2, once.
 			Assert.True(MenuFlow.Until(() => h.Shows("Tako"), 5));
-			for (int i = 0; i < 12 && !DialogManager.Instance.IsDone; i++) {
-				Player.Key(KeyCode.Escape);
-			}
+			SkipDialog();
 			Player.Wait(4);
 			Assert.False(h.Shows("Tako"));
 		}

@@ -28,9 +28,7 @@ public class MenuMapTests
 			Assert.True(GameObject.Find("NewLevelFX(Clone)").GetComponent<ParticleSystem>().isPlaying);
 			Assert.Equal(4, Player.Drawn.FindAll(item => item.Texture != null && item.Texture.StartsWith("UI/Level/mapway0")).Count);
 			Assert.True(Until(() => h.Shows("Tako"), 3));
-			for (int i = 0; i < 12 && !DialogManager.Instance.IsDone; i++) {
-				Player.Key(KeyCode.Escape);
-			}
+			BattleFlow.SkipDialog();
 			Assert.True(Until(() => h.Shows("Shop is OPEN!"), 1));
 			Assert.True(h.Shows("0 / 3") && h.Shows("120"));
 			h.Tap("OK");

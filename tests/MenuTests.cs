@@ -202,10 +202,7 @@ public class MenuTests
 			Assert.True(h.Shows("Rena") && h.Shows("Thank you very much Tako!"));
 			Player.Key(KeyCode.Escape);
 			Assert.False(h.Shows("Thank you very much Tako!"));
-			for (int i = 0; i < 12 && !DialogManager.Instance.IsDone; i++) {
-				Player.Key(KeyCode.Escape);
-			}
-			Player.Frame();
+			BattleFlow.SkipDialog();
 			Assert.Equal("LevelSelection", Application.loadedLevelName);
 			h.Find("buttonhome");
 		}
