@@ -116,6 +116,26 @@ public class BattleRulesTests
 	}
 
 	[Fact]
+	public void ABarracksRoofComesDownOntoTheNewTopOfItsColumn()
+	{
+		using (Harness h = new Harness()) {
+			ToBattle(h, 7);
+			Singleton<GameManager>.Instance.AddGold(1000);
+			for (int row = 0; row < 2; row++) {
+				TapBox(0);
+				TapColumn(0, row);
+			}
+			Barrack bottom = TowerManager.Instance.GetBarrack(0, 0), top = TowerManager.Instance.GetBarrack(1, 0);
+			Transform roof = UnityEngine.Object.FindObjectsOfType<SpriteRenderer>().Select(r => r.transform).Single(t => t.name.StartsWith("TowerTop") && Math.Abs(t.position.x - top.Position.x) < 0.5f);
+			Assert.Equal(top.Position.y + 1, roof.position.y, 1);
+			top.ApplyDamage(GameManager.Princess, 100000, AttackType.NEUTRAL);
+			Player.Wait(3);
+			Assert.False(top.gameObject.activeSelf);
+			Assert.Equal(bottom.Position.y + 1, roof.position.y, 1);
+		}
+	}
+
+	[Fact]
 	public void RetiringRefundsThreeQuartersOfTheClassPrice()
 	{
 		using (Harness h = new Harness()) {

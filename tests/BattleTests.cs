@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 using static BattleFlow;
@@ -235,6 +236,19 @@ public class BattleTests
 			TapWorld(8, 3);
 			Assert.Equal(2, pm.ArrowRainCount);
 			Assert.Equal(0, pm.Crystals);
+			// Its button, open as the cooldown ends, asks for the confirming tap again after a tap
+			// elsewhere. The field is kept clear meanwhile, so the ranger's tower stands.
+			for (int s = 0; s < 44; s++) {
+				GameManager.KillAllEnemies();
+				Player.Wait(1);
+			}
+			OpenTower(0);
+			Assert.True(Player.Screen().Exists(line => line.Contains("/DelayText")));
+			Assert.True(MenuFlow.Until(() => !Player.Screen().Exists(line => line.Contains("/DelayText")), 3));
+			Choose(4, 3, false);
+			Choose(4, 1, false);
+			Choose(4, 3, false);
+			Assert.False(Shows("NotificationText", "Select location to use Arrow Rain"));
 		}
 	}
 
@@ -327,6 +341,38 @@ public class BattleTests
 			Player.Wait(31);
 			Assert.True(hero.gameObject.activeSelf);
 			Assert.Equal(hero.BaseHealth, hero.Health);
+			// Each level-up shortens the attack delay, the one into the last level by twice as much.
+			FieldInfo stat = typeof(Hero).GetField("stat", BindingFlags.Instance | BindingFlags.NonPublic);
+			Func<float> delay = () => ((Status)stat.GetValue(hero)).attackDelay;
+			while (hero.Level < 9) {
+				float before = delay();
+				hero.AddExp(5000);
+				Assert.Equal(before * (hero.Level == 9 ? 0.8f : 0.9f), delay(), 3);
+			}
+		}
+	}
+
+	[Fact]
+	public void TheArchersBombAndTheMagesLaserArrowRefusedDuringTheirSpecialCostNoGold()
+	{
+		foreach (int chosen in new[] { 1, 2 }) {
+			using (Harness h = new Harness()) {
+				ToBattle(h, 9, setup: p => {
+					p.UnlockHero(chosen);
+					p.SelectHero(chosen);
+				});
+				Hero hero = GameManager.GameHero;
+				SpawnWave();
+				Player.Wait(0.5f);
+				OpenUnit(hero);
+				Choose(4, 2);
+				Player.Wait(0.2f);
+				int gold = Gold();
+				OpenUnit(hero);
+				Choose(4, 1);
+				Assert.True(Shows("NotificationText", chosen == 1 ? "Bomb is cannot be used right now" : "Laser Arrow is cannot be used right now"));
+				Assert.Equal(gold, Gold());
+			}
 		}
 	}
 

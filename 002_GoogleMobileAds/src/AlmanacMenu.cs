@@ -192,13 +192,13 @@ public class AlmanacMenu : GameGUIBack
         // The same label instance is added to both guard panels, so changing it affects both.
         lilGuardMark = LoadTexture("markCharKecil");
         l = new GImageLabel(lilGuardMark, string.Empty);
-        l.SetBounding(new Rect(littleMarkCoord.x, littleMarkCoord.y, mark.width, mark.height));
+        l.SetBounding(new Rect(littleMarkCoord.x, littleMarkCoord.y, lilGuardMark.width, lilGuardMark.height));
         leftPanel[3].Add(l);
         leftPanel[4].Add(l);
 
         lilEnemyMark = LoadTexture("markEvilKecil");
         l = new GImageLabel(lilEnemyMark, string.Empty);
-        l.SetBounding(new Rect(littleMarkCoord.x, littleMarkCoord.y, mark.width, mark.height));
+        l.SetBounding(new Rect(littleMarkCoord.x, littleMarkCoord.y, lilEnemyMark.width, lilEnemyMark.height));
         leftPanel[1].Add(l);
         leftPanel[2].Add(l);
 

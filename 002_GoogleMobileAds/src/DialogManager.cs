@@ -143,6 +143,11 @@ public class DialogManager : GameGUI
             "Merchant",
             "Tako"
         };
+
+        // Built here, not in Start, so a manager that the Instance getter has just made can show a
+        // dialog at once; it starts hidden, and ShowDialog or ShowStaticMessage enables it.
+        Init();
+        EndDialog(true);
     }
 
     /// <summary>
@@ -154,10 +159,6 @@ public class DialogManager : GameGUI
         blackTex = new Texture2D(1, 1);
         blackTex.SetPixel(0, 0, new Color(0, 0, 0, 0.7f));
         blackTex.Apply();
-
-        Init();
-        // Starts hidden; ShowDialog or ShowStaticMessage enables it.
-        EndDialog(true);
     }
 
     private void Init()

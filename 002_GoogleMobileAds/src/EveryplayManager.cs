@@ -170,9 +170,10 @@ public static class EveryplayManager {
 	}
 	
 	/// <summary>
-	/// Unsubscribes every handler that Init added.
+	/// Unsubscribes every handler that Init added, so a later Init subscribes them again.
 	/// </summary>
 	public static void Destroy() {
+		initialized = false;
 		Everyplay.ReadyForRecording -= OnReadyForRecording;
 		Everyplay.RecordingStarted -= OnRecordingStarted;
 		Everyplay.RecordingStopped -= OnRecordingStopped;

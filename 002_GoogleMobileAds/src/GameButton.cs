@@ -37,6 +37,8 @@ public class GameButton
         {
             texturePressed = textureNormal;
         }
+        oriTextureNormal = textureNormal;
+        oriTexturePressed = texturePressed;
 
         buttonRenderer.sprite = textureNormal;
 
@@ -256,6 +258,7 @@ public class GameButton
 	{
 		if (OnRealAction != null)
 		{
+			confirmable = true;
 			OnAction = new OnActionEvent(Confirm);
 		}
 	}

@@ -102,8 +102,8 @@ class GameData{
     internal const int MAGE_BASEHP2 = 120;
 
     //[ATTACK]
-	internal const int MAGE_ATTACK1 = 40;
-	internal const int MAGE_ATTACK2 = 30; 
+	internal const int MAGE_ATTACK1 = 30;
+	internal const int MAGE_ATTACK2 = 40; 
 	internal const int MAGE_DEFENSE1 = 5;
 	internal const int MAGE_DEFENSE2 = 5;
     internal const float MAGE_DELAY1 = 1f;

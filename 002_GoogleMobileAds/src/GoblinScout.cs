@@ -19,7 +19,7 @@ public class GoblinScout : EnemyArcher {
             STATUS.attackPower = 7;
             STATUS.defense = 4;
             STATUS.speed = 4;
-            STATUS.attackDelay = UNIT_WIDTH;
+            STATUS.attackDelay = .7f;
         }
 
         // Stats are written into the shared static STATUS before base.Awake runs, so every

@@ -622,8 +622,8 @@ public abstract class Hero : Unit {
 				stat.attackPower += (stat.attackPower / 20) * additionalStatMulti;
 				// With a defense of 10 this adds 10 / 4 = 2.
 				stat.defense += (stat.defense / 4) * additionalStatMulti;
-				// With a multiplier of 1: 0.65 * 0.9 = 0.585 seconds.
-				stat.attackDelay = stat.attackDelay * 0.9f * additionalStatMulti;
+				// With a multiplier of 1: 0.65 * 0.9 = 0.585 seconds; with 2 the delay drops by 20%.
+				stat.attackDelay = stat.attackDelay * (1f - 0.1f * additionalStatMulti);
 				
 				// A dead hero stays at 0 hp; only a living hero is refilled.
 				if (hp > 0) hp = stat.baseHP;

@@ -66,7 +66,7 @@ public class HeroArcher : Hero {
 		this.CloseActionWindow();
 		
 		if (this.delaySkill == false) {
-			// Gold is charged before specialState is checked.
+			// Gold is charged before specialState is checked, and given back when the skill is refused.
 			if (this.gameManager.UseMoney(skillPrice)) {
 				// Only able to use this skill if the current hero doesn't
 				// Using any special.
@@ -76,6 +76,7 @@ public class HeroArcher : Hero {
 					this.gameTapHandler = true;
 				}
 				else {
+					this.gameManager.AddGold(skillPrice);
 					SoundManager.Instance.PlaySFX("Failed");
 					NotificationBox.Instance.Show("Bomb is cannot be used right now", 1f);
 				}

@@ -82,8 +82,8 @@ public class HeroMage : Hero
 		CloseActionWindow();
 		if (!delaySkill)
 		{
-			// Gold is taken before the special-state check, so a cast refused during the special
-			// still costs the price.
+			// Gold is taken before the special-state check and given back when the cast is refused
+			// during the special.
 			if (gameManager.UseMoney(skillPrice))
 			{
 				if (!specialState)
@@ -92,6 +92,7 @@ public class HeroMage : Hero
 				}
 				else
 				{
+					gameManager.AddGold(skillPrice);
 					Singleton<SoundManager>.Instance.PlaySFX("Failed");
 					NotificationBox.Instance.Show("Laser Arrow is cannot be used right now");
 				}

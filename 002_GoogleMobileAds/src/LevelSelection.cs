@@ -835,13 +835,13 @@ public class LevelSelection : GameGUI
         newLevel[idx] = true;
 
         yield return null;
-		// Waits out an interstitial ad and any pending or open proud-mode window so the animation
-		// is not played behind them.
+		// Waits out an interstitial ad and any proud-mode window that this visit started (pending or
+		// open) so the animation is not played behind them.
 		while (AdManager.AdShown) { yield return null; }
 
         yield return null;
 
-        while (ShowProudInfo) {
+        while (ShowProudInfo && proudInfoWindow != null) {
             yield return null;
         }
         while (showProudInfoWindow) {

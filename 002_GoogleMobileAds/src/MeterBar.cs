@@ -47,13 +47,13 @@ public class MeterBar : GComponent {
 	}
 
 	/// <summary>
-	/// Moves valueRect by the same offset and size change as the bar so it keeps its place relative
-	/// to the bar.
+	/// Moves the fill's group by the same offset and size change as the bar so it keeps its place
+	/// relative to the bar.
 	/// </summary>
 	public override void SetBounding (Rect b) {
 		Rect dRect = new Rect(b.x - barRect.x, b.y - barRect.y, b.width - barRect.width, b.height - barRect.height);
 		barRect = b;
-		AddRect(ref valueRect, dRect);
+		AddRect(ref currValueRect, dRect);
 	}
 	 
 	protected void AddRect(ref Rect a, Rect b) {

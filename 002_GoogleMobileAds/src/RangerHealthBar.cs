@@ -33,13 +33,13 @@ public class RangerHealthBar : MeterBar {
 	}
 	
 	/// <summary>
-	/// Shifts the avatar as well as the fill so both follow the bar.
+	/// Shifts the fill's group with the bar; the avatar, drawn inside the bar's group, follows it
+	/// by itself.
 	/// </summary>
 	public override void SetBounding (Rect b) {
 		Rect dRect = new Rect(b.x - barRect.x, b.y - barRect.y, b.width - barRect.width, b.height - barRect.height);
 		barRect = b;
-		AddRect(ref valueRect, dRect);
-		AddRect(ref avatarRect, dRect);
+		AddRect(ref currValueRect, dRect);
 	}
 
 	/// <summary>

@@ -41,6 +41,8 @@ public class WindowGameButton
 		textureNormal = texNormal;
 		if(texPressed != null)	texturePressed = texPressed;
 		else					texturePressed = textureNormal;
+		oriTextureNormal = textureNormal;
+		oriTexturePressed = texturePressed;
 		
 		buttonRenderer.sprite = textureNormal;
         
@@ -268,6 +270,7 @@ public class WindowGameButton
         // Without a real action Confirm would leave OnAction null, so it is not set.
         if (OnRealAction != null)
         {
+            confirmable = true;
             OnAction = Confirm;
         }
     }

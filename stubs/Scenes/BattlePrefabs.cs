@@ -19,7 +19,7 @@ using UnityEngine;
 internal static class Battle
 {
 	internal const float TowerWidth = 83f / 70;
-	internal const int UI = 5, Ground = 8, Platform = 9, Border = 10, Building = 11, Army = 12, Enemy = 13, Foot = 14, Attack = 15, EnemyAttack = 16;
+	internal const int UI = 5, Ground = 8, Platform = 9, Border = 10, Building = 11, Army = 12, Enemy = 13, Foot = 14, Attack = 15, EnemyAttack = 16, Roof = 17;
 
 	/// <summary>Which layers meet: everything else on these layers passes through.</summary>
 	private static readonly int[][] meets = {
@@ -28,12 +28,13 @@ internal static class Battle
 		new int[] { Border, Enemy, Army, Attack, EnemyAttack },
 		new int[] { Building, Building, Enemy, EnemyAttack },
 		new int[] { Army, Enemy, EnemyAttack },
-		new int[] { Enemy, Attack }
+		new int[] { Enemy, Attack },
+		new int[] { Roof, Building }
 	};
 
 	internal static void SetLayerMatrix()
 	{
-		int[] layers = { UI, Ground, Platform, Border, Building, Army, Enemy, Foot, Attack, EnemyAttack };
+		int[] layers = { UI, Ground, Platform, Border, Building, Army, Enemy, Foot, Attack, EnemyAttack, Roof };
 		foreach (int a in layers) {
 			for (int b = 0; b < 32; b++) {
 				Physics2D.IgnoreLayerCollision(a, b, b != 0 || a == UI);
@@ -133,7 +134,7 @@ internal static partial class Prefabs
 		Register("Tower", () => BuildingPrefab<Tower>("Tower", "Tower"));
 		Register("Barrack", () => BuildingPrefab<Barrack>("Barrack", "Barrack"));
 		Register("StonePillar", () => BuildingPrefab<StonePillar>("StonePillar", "Barrack"));
-		Register("TowerTop", () => Battle.Art("TowerTop"));
+		Register("TowerTop", RoofPrefab);
 		Register("Platforms/EnemyPlatform", () => Battle.Art("EnemyPlatform"));
 		Register("Platforms/EnemyPlatformEdge", () => Battle.Art("EnemyPlatformEdge"));
 		Register("Platforms/PlatformExtension", () => {
@@ -189,6 +190,15 @@ internal static partial class Prefabs
 	}
 
 	/// <summary>A tower, barrack or stone: a solid box that falls onto what is under it.</summary>
+	/// <summary>A column's roof falls with the column onto its new top, as the buildings do; it meets nothing else.</summary>
+	private static GameObject RoofPrefab()
+	{
+		GameObject go = Battle.Art("TowerTop", null, 0, 0, Battle.Roof);
+		Battle.Body(go, 1);
+		Battle.Box(go, Battle.TowerWidth / 2, 0, Battle.TowerWidth, 0.3f, false);
+		return go;
+	}
+
 	private static GameObject BuildingPrefab<T>(string name, string tag) where T : Component
 	{
 		GameObject go = Battle.Art(name, null, 0, 0, Battle.Building);

@@ -43,8 +43,7 @@ public static partial class Scenes
 		Add<Launcher>("Launcher");
 	}
 
-	/// <summary>Also holds the objects that live across scenes and that nothing creates, and the dialog
-	/// manager, which must have started before the shop shows its merchant at once.</summary>
+	/// <summary>Also holds the objects that live across scenes and that nothing creates.</summary>
 	private static void Loader()
 	{
 		MainCamera();
@@ -55,6 +54,5 @@ public static partial class Scenes
 		ga.AddComponent<GoogleAnalyticsV3>();
 		ga.AddComponent<GA>();
 		Add<AchievementManager>("AchievementManager");
-		Add<DialogManager>("Dialog Manager");
 	}
 }
