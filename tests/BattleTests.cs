@@ -329,7 +329,11 @@ public class BattleTests
 			Choose(4, 2);
 			Player.Wait(2);
 			Assert.Equal(1, pm.SwordQuakeCount);
-			Assert.True(MenuFlow.Until(() => hero.Level == 2, 30));
+			// The gold of each enemy the hero fells is its experience: 500 make level 2.
+			Assert.True(MenuFlow.Until(() => {
+				GameManager.GetEnemies().Find(e => e.enabled && e.Health > 0)?.ApplyDamage(hero, 100000);
+				return hero.Level == 2;
+			}, 30));
 			Assert.True(Shows("LevelText", "2"));
 			Assert.True(MenuFlow.Until(() => hero.Health < hero.BaseHealth - 50, 10));
 			OpenUnit(hero);

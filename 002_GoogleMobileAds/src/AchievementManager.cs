@@ -170,7 +170,7 @@ class AchievementManager : Singleton<AchievementManager>
 
             // subAchievement 4
             new Achievement("EvilSlayerB", "Evil Hunter", "Defeat Evil King", () => gameManager.Level == 9 && !GameManager.TakoChallenge && !gameManager.Playing && gameManager.Win, "ACHIEVEMENT_ID_22"),
-            new Achievement("EvilSlayerS", "Evil Slayer", "Defeat Evil King with a 3 floors tower", () => gameManager.Level == 9 && !GameManager.TakoChallenge && !gameManager.Playing && gameManager.Win && towerManager.TowerCount >= 2, "ACHIEVEMENT_ID_23"),
+            new Achievement("EvilSlayerS", "Evil Slayer", "Defeat Evil King with a 3 floors tower", () => gameManager.Level == 9 && !GameManager.TakoChallenge && !gameManager.Playing && gameManager.Win && towerManager.TowerCount >= 3, "ACHIEVEMENT_ID_23"),
             new Achievement("EvilSlayerG", "Evil Master", "Defeat Evil King with no tower destroyed", () => gameManager.Level == 9 && !GameManager.TakoChallenge && !gameManager.Playing && gameManager.Win && towerManager.TowerCount == 5, "ACHIEVEMENT_ID_24"),
 
             // subAchievement 5
@@ -396,6 +396,8 @@ class AchievementManager : Singleton<AchievementManager>
 
                 Node temp = now;
                 now = now.Next;
+                // A removed head hands the start of the next pass on to the node after it.
+                if (temp == firstNode && now != null) firstNode = now;
                 temp.Remove();
             }
             else

@@ -243,11 +243,11 @@ public class AchievementMenu : GameGUIBack {
 
         float endTime = Time.time;
         float time = endTime - this.startTouchTime;
-        // Only a touch shorter than SWIPE_TIME flings; a 0.2 s swipe with last step 10 starts at
-        // 10 + 0.3 = 10.3.
+        // Only a touch shorter than SWIPE_TIME flings, boosted in its own direction; a 0.2 s swipe
+        // with last step 10 starts at 10 + 0.3 = 10.3, and a tap that did not move does not fling.
         if (time < SWIPE_TIME) {
             StartCoroutine(this.StartScrolling(
-                this.yScroll + (SWIPE_TIME - time)));
+                this.yScroll + System.Math.Sign(this.yScroll) * (SWIPE_TIME - time)));
         }
         // Marks the touch as finished so a later end or move outside the area does nothing.
         this.startTouchTime = -1;

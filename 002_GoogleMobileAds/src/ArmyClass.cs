@@ -155,8 +155,8 @@ public abstract class ArmyClass {
 	protected virtual bool RemoveDelay(int i) {
 		if(actionWindow != null) {
 			actionWindow.RemoveDelayButton(handlers[level].Length, i);
-			// When the delay ends, the button goes back to its normal confirm state.
-			actionWindow.SetConfirm(handlers[level].Length, i);
+			// When the delay ends, the button goes back to its normal confirm state, if taps confirm.
+			if(GameSettings.TapToConfirm) actionWindow.SetConfirm(handlers[level].Length, i);
 			return true;
 		}
 		return false;

@@ -92,7 +92,7 @@ public class BoxClassInfo : MonoBehaviour {
 		// The move overshoots one unit past the target along the direction of travel, then settles
 		// back. Example for EnterFromLeft: going from x -15 to 3.4 the direction is +x, so the
 		// panel reaches x 4.4 in 0.25 s and returns to 3.4 in 0.1 s.
-		Vector2 bouncePos = to + (to - from).normalized;
+		Vector3 bouncePos = to + (to - from).normalized;
 		boxTransform.position = from;
 		float m = 1 / dur;
 		float elapsedTime = 0.0f;

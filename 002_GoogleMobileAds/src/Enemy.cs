@@ -278,7 +278,7 @@ public abstract class Enemy : Unit
         foot.SetActive(true);
         // The foot is re-enabled to land; this waits until the fall stops, then snaps y to
         // yPos[targetRow], which needs targetRow from 0 to 4.
-        while (enemyBody.velocity.y < 0 && Row > targetRow)
+        while (enemyBody.velocity.y < 0)
         {
             yield return null;
         }

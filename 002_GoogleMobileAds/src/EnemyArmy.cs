@@ -16,7 +16,7 @@ public abstract class EnemyArmy : Enemy {
     protected static readonly int attackAnim = Animator.StringToHash("AttackAnimation");
 
     protected bool freeze, slow, poison;
-    private float freezeElapsedTime, freezeTime, poisonElapsedTime, poisonTime, slowElapsedTime, slowTime;
+    private float freezeElapsedTime, freezeTime, poisonElapsedTime, poisonTime, nextPoisonTime, slowElapsedTime, slowTime;
 
     protected abstract Unit GetTarget();
     protected abstract IEnumerator DoAttackCycle(Unit target);
@@ -147,9 +147,9 @@ public abstract class EnemyArmy : Enemy {
     }
 
     private IEnumerator StartPoisoned() {
-        float nextPoisonTime = 0;
-        // Each tick deals 10% of base health, truncated. Ticks come at about 0, 2, 4, 6 and 8
-        // seconds, so five ticks in total.
+        // Reapplying restarts the ticks with the elapsed time. Each tick deals 10% of base health,
+        // truncated. Ticks come at about 0, 2, 4, 6 and 8 seconds, so five ticks in total.
+        nextPoisonTime = 0;
         int poisonDmg = (int)(0.1f * BaseHealth);
         if (poison) {
             poisonElapsedTime = 0;

@@ -21,10 +21,9 @@ castTime[b]--;
 }
 }
 // Wizard academy cuts every price by 10 percent, truncating; 225 becomes 202 and 550 becomes 495.
-// The inner bound uses row 0's length, so later columns of the longer row 1 keep their full price.
 if(wizardAcademy){
 for(int c=0;c<prices.Length;c++){
-for(int d=0;d<prices[0].Length;d++){
+for(int d=0;d<prices[c].Length;d++){
 prices[c][d]=(int)(prices[c][d]*0.9f);
 }
 }

@@ -578,6 +578,11 @@ internal sealed class PersonalManager
                 {
                     totalStar += stars;
                 }
+                // A first win adds a completion, as the recount on loading the slot does.
+                if(levels[lv] < 0)
+                {
+                    levelCompleted++;
+                }
                 levels[lv] = stars;
             }
             // Levels that unlock a successor: everything below 10, level 10 itself, and levels 12
@@ -620,6 +625,7 @@ internal sealed class PersonalManager
             {
                 kingChallenge[lv] = true;
                 totalStar ++;
+                levelCompleted++;
             }
             CompleteLevel(lv, crystalsCollected, goblinKilled, ogreKilled, pixieKilled, wolfKilled, inventory, swordsmanKills, archerKills, mageKills);
         }
@@ -633,6 +639,8 @@ internal sealed class PersonalManager
             {
                 takoChallenge[lv] = true;
                 totalStar ++;
+                levelCompleted++;
+                takoCompleted++;
             }
             CompleteLevel(lv, crystalsCollected, goblinKilled, ogreKilled, pixieKilled, wolfKilled, inventory);
         }

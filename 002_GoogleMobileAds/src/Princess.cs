@@ -379,7 +379,6 @@ public class Princess : Unit {
                 pos.x += 0.44f;
                 healWind.position = pos;
                 targets[i].Reset();
-               Singleton<SoundManager>.Instance.PlaySFX("PrincessHeal");
                 yield return new WaitForSeconds(0.4f);
             }
         }

@@ -150,8 +150,8 @@ return (has);
 protected override bool RemoveDelay(int i){bool has=base.RemoveDelay(i);
 if(has){
 ring.RemoveDelayButton(i);
-// Puts the confirm step back on the ring button once its cooldown display is gone.
-ring.SetConfirm(i);
+// Puts the confirm step back on the ring button once its cooldown display is gone, if taps confirm.
+if(GameSettings.TapToConfirm) ring.SetConfirm(i);
 }
 return (has);
 }

@@ -644,7 +644,7 @@ public class TowerManager : Singleton<TowerManager> {
         }
         Vector3 posTop = barrack.Position;
         posTop.y += 1;
-        barrackTopsRenderer[col].sprite = barrackTopSprite;
+        barrackTopsRenderer[col].sprite = level == barrackLevel ? barrackTopSprite : LoadSprite("Barrack/Level" + level + "/atap");
         barrackTops[col].position = posTop;
         barrackTops[col].gameObject.SetActive(true);
 

@@ -506,7 +506,7 @@ public class TutorialScene : Singleton<TutorialScene>
 			float x = 1.95f;
 			Transform t = GetTutorialArrow();
 			t.position = new Vector3(x, 4.43f);
-			t.eulerAngles = new Vector3(x, 0, 180);
+			t.eulerAngles = new Vector3(0, 0, 180);
 			activeArrows.Add(t);
 
 			x = 3.7f;

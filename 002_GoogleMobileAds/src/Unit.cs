@@ -83,9 +83,9 @@ public abstract class Unit : MonoBehaviour {
 	protected int CalculateDamage(int pow){
 		// Defense counts at 75%, truncated: pow 20 against defense 10 gives 20 - 7 = 13, then
 		// scaled by 0.9 to 1.1 to land between 11 and 14. A result of zero or less becomes a fixed
-		// 1.
+		// 1, and so does a scaled 1 that truncates to 0.
 		int dmg = pow - ((int)(Defense * 0.75f));
-		return (int)(dmg > 0 ? dmg * Random.Range(0.9f, 1.1f) : 1);
+		return Mathf.Max(1, (int)(dmg > 0 ? dmg * Random.Range(0.9f, 1.1f) : 1));
 	}
 
 	internal virtual void ApplyDamage(Unit u, int pow, GameEnum.AttackType element = GameEnum.AttackType.NEUTRAL){
