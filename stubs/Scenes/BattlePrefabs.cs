@@ -189,7 +189,6 @@ internal static partial class Prefabs
 		Resources.RegisterPrefab("Prefabs/" + path, build);
 	}
 
-	/// <summary>A tower, barrack or stone: a solid box that falls onto what is under it.</summary>
 	/// <summary>A column's roof falls with the column onto its new top, as the buildings do; it meets nothing else.</summary>
 	private static GameObject RoofPrefab()
 	{
@@ -199,6 +198,7 @@ internal static partial class Prefabs
 		return go;
 	}
 
+	/// <summary>A tower, barrack or stone: a solid box that falls onto what is under it.</summary>
 	private static GameObject BuildingPrefab<T>(string name, string tag) where T : Component
 	{
 		GameObject go = Battle.Art(name, null, 0, 0, Battle.Building);
