@@ -1,6 +1,6 @@
 /*
  * Stand-in for the Google Mobile Ads banner size, named by the banner client interface in
- * src/GoogleMobileAds/Common. No script makes a banner, so it has no members.
+ * game/GoogleMobileAds/Common. No script makes a banner, so it has no members.
  */
 namespace GoogleMobileAds.Api
 {

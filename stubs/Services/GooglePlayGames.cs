@@ -3,7 +3,7 @@
  * Social.Active, so AchievementManager's Social calls reach it. It signs a local player in at
  * once, keeps achievement progress in memory and prints each report; ShowAchievementsUI prints
  * the progress kept. Invitation and TurnBasedMatch are the types the multiplayer delegates in
- * src/GooglePlayGames/BasicApi name; nothing makes them.
+ * game/GooglePlayGames/BasicApi name; nothing makes them.
  */
 using System;
 using System.Collections.Generic;
