@@ -35,7 +35,7 @@ public sealed class IAPShopMenu : PlayMenu
 	PersonalManager personalManager;
 	bool listingInitialized;
 
-	int nhp, nattack, nmagic, nspeed;
+	int nhp, nattack, nmagic, ndefense;
 	int previewedHero;
 	LevelSelection lvSelection;
 
@@ -407,14 +407,14 @@ public sealed class IAPShopMenu : PlayMenu
 			{
 				Rect bufferRect = barRect;
 				GUI.BeginGroup (shopHeroBox.GetBounding ());
-				bufferRect.x = 355f;
+				bufferRect.x = xStart;
 				DrawBar (bufferRect, nhp);
-				bufferRect.y += 25f;
+				bufferRect.y += yDistance;
 				DrawBar (bufferRect, nattack);
-				bufferRect.y += 25f;
+				bufferRect.y += yDistance;
 				DrawBar (bufferRect, nmagic);
-				bufferRect.y += 25f;
-				DrawBar (bufferRect, nspeed);
+				bufferRect.y += yDistance;
+				DrawBar (bufferRect, ndefense);
 				GUI.EndGroup ();
 			}
 			closeIAPButton.Draw ();
@@ -677,7 +677,7 @@ public sealed class IAPShopMenu : PlayMenu
 		nhp = hpBars[n];
 		nattack = attackBars[n];
 		nmagic = magicBars[n];
-		nspeed = defenseBars[n];
+		ndefense = defenseBars[n];
 	}
 
 	internal bool OnBackPressed()
