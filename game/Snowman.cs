@@ -31,7 +31,7 @@ public class Snowman : Projectile
         else if (other.CompareTag("Enemy"))
         {
             Enemy e = other.GetComponent<Enemy>();
-            e.ApplyAilment(1);
+            e.ApplyAilment(Enemy.FREEZE);
         }
     }
 
