@@ -50,7 +50,7 @@ public class Tower : Building {
 		base.Awake();
 		
 		unitName = string.Empty;
-		unitType = 0;
+		unitType = TYPE_BUILDING;
 		
 		spriteRenderer = GetComponent<SpriteRenderer>();
 		
@@ -218,7 +218,7 @@ public class Tower : Building {
 						buttons[0].RemoveConfirm();
 						ringButtons[0].RemoveConfirm();
 					} else {
-						buttons[0].SetText("Archer\n$" + 250);
+						buttons[0].SetText("Archer\n$" + ArcherClass.PRICE);
 						buttons[0].SetSprite(uiManager.GetSprite("btnArcher"), uiManager.GetSprite("btnArcherSelected"));
 						
 						buttons[0].SetActionListener(SetArcher, () => {
@@ -243,7 +243,7 @@ public class Tower : Building {
 						buttons[1].RemoveConfirm();
 						ringButtons[1].RemoveConfirm();
 					} else {
-						buttons[1].SetText("Mage\n$" + 300);
+						buttons[1].SetText("Mage\n$" + MageClass.PRICE);
 						buttons[1].SetSprite(uiManager.GetSprite("btnMage"), uiManager.GetSprite("btnMageSelected"));
 						
 						buttons[1].SetActionListener(SetMage, () => {
@@ -307,7 +307,7 @@ public class Tower : Building {
 	/// </summary>
 	protected void SetArcher () {
 		ClosePlayUI();
-		if (Singleton<GameManager>.Instance.UseMoney(250)) {
+		if (Singleton<GameManager>.Instance.UseMoney(ArcherClass.PRICE)) {
 			Army army = Army.CreateArcher(this);
 			SetUnit(army);
 		} else {
@@ -318,7 +318,7 @@ public class Tower : Building {
 	
 	protected void SetMage () {
 		ClosePlayUI();
-		if (Singleton<GameManager>.Instance.UseMoney(300)) {
+		if (Singleton<GameManager>.Instance.UseMoney(MageClass.PRICE)) {
 			Army army = Army.CreateMage(this);
 			SetUnit(army);
 		} else {
