@@ -97,7 +97,7 @@ public class Princess : Unit {
     protected override void Awake() {
         base.Awake();
         unitName = "Rena";
-        unitType = 3;
+        unitType = TYPE_MAGE;
 
         princessAnimator = GetComponent<Animator>();
 
@@ -111,7 +111,7 @@ public class Princess : Unit {
         idle = true;
 
         PersonalManager pMgr = PersonalManager.Instance;
-        bool[] upgrades = pMgr.GetUpgradeStates(0);
+        bool[] upgrades = pMgr.GetUpgradeStates(PersonalManager.UPGRADE_PRINCESS);
         meteorUnlocked = upgrades[0];
         healUnlocked = upgrades[1];
         mjolnirUnlocked = upgrades[2];
@@ -328,7 +328,7 @@ public class Princess : Unit {
             m.SetAttr(this,
                       METEOR_POWER,
                       GameEnum.AttackType.FIRE,
-                      0);
+                      Enemy.NONE);
             m.Position = new Vector3(x, y, 0);
             m.SetOnMeteorDie(OnMeteorDie);
             m.gameObject.SetActive(true);
@@ -535,7 +535,7 @@ public class Princess : Unit {
         m.SetAttr(this,
                   MJOLNIR_POWER,
                   GameEnum.AttackType.NEUTRAL,
-                  0);
+                  Enemy.NONE);
         m.Position = new Vector3(x, y, 0);
         m.gameObject.SetActive(true);
         // The hammer starts at x = 1 and travels right at 7 units/s; it hits through its own
@@ -936,7 +936,7 @@ public class Princess : Unit {
         matk.SetAttr(this,
                      stat.attackPower,
                      stat.element,
-                     0);
+                     Enemy.NONE);
         matk.Body.velocity = dir * 20f;
         Idle();
         yield return new WaitForSeconds(stat.attackDelay);
