@@ -651,16 +651,16 @@ public class Princess : Unit {
     /// </summary>
     protected override void OnTap(TouchEvent ev) {
         if (!ev.Consumed) {
-            Vector3 tp = (Vector3)ev.WorldPos;
+            Vector3 tp = ev.WorldPos;
 
             if (Contains(tp)) {
                 ev.Consumed = true;
-                int idx = spriteNames.Length;
+                int slotCount = spriteNames.Length;
                 PlayUIManager ui = Singleton<PlayUIManager>.Instance;
                 actionWindow = ui.GetActionWindow(this);
                 actionWindow.SetInfo(Title, UnitName, assignedTower.Health, assignedTower.BaseHealth);
-                GameLabelButton[] buttons = actionWindow.Show(idx);
-                ring = ui.ShowButtonRing(idx, unitTransform);
+                GameLabelButton[] buttons = actionWindow.Show(slotCount);
+                ring = ui.ShowButtonRing(slotCount, unitTransform);
                 GameButton[] all = ring.GetButtons();
 
                 // Before the first wave, every slot is shown as locked and does nothing except
@@ -884,7 +884,7 @@ public class Princess : Unit {
     Vector2 touchPos;
 
     void OnTouchBegan(TouchEvent ev) {
-        if (gameManager.Contains((Vector3)ev.WorldPos)) {
+        if (gameManager.Contains(ev.WorldPos)) {
             touched = true;
             touchPos = ev.WorldPos;
         }
