@@ -95,10 +95,10 @@ public class TowerManager : Singleton<TowerManager> {
         iceWalls = new LinkedList<IceWall>();
         // There is one list per column, NWIDTH (4) in total. Each list is a stack from the ground
         // up, with a barrack's row equal to its index.
-        barracks = new System.Collections.Generic.List<Barrack>[4];
+        barracks = new System.Collections.Generic.List<Barrack>[NWIDTH];
         for (int i = 0; i < barracks.Length; i++)
             barracks[i] = new System.Collections.Generic.List<Barrack>(NumTowers);
-        barrackTops = new Transform[4];
+        barrackTops = new Transform[NWIDTH];
         barrackTopsRenderer = new SpriteRenderer[barrackTops.Length];
         poolBarracks = new LinkedList<Barrack>();
         towers = new List<Tower>(NumTowers);
@@ -106,8 +106,8 @@ public class TowerManager : Singleton<TowerManager> {
         PersonalManager personalManager = PersonalManager.Instance;
         
         if (GameManager.Tutorial) {
-            SetTowerLevel(4);
-            SetBarrackLevel(4);
+            SetTowerLevel(MAX_LEVEL);
+            SetBarrackLevel(MAX_LEVEL);
         }
         else {
             SetTowerLevel(personalManager.GetTowerLevel());
@@ -470,7 +470,7 @@ public class TowerManager : Singleton<TowerManager> {
         for (int i = barracks.Length - 1; i >= 0; --i) {
             int count = barracks[i].Count;
             if (count > 0) {
-                if (row < count && barracks[i][row].Type == 0)
+                if (row < count && barracks[i][row].Type == Unit.TYPE_BUILDING)
                     return barracks[i][row];
             }
         }
@@ -499,7 +499,7 @@ public class TowerManager : Singleton<TowerManager> {
         int index = 0;
         for (int i = 0; i < barracks.Length; i++) {
             foreach (Barrack b in barracks[i])
-                if (b.Type == 0)
+                if (b.Type == Unit.TYPE_BUILDING)
                     result[index++] = b;
         }
         return result;
@@ -525,13 +525,13 @@ public class TowerManager : Singleton<TowerManager> {
         for (int i = barracks.Length - 1; i >= 0; --i) {
             int count = barracks[i].Count;
             if (count > 0) {
-                if (row < count && barracks[i][row].Type == 0)
+                if (row < count && barracks[i][row].Type == Unit.TYPE_BUILDING)
                     return barracks[i][row];
                 // If the column is shorter than the row, this falls back to the topmost live
                 // barrack in that column. So a column with any live barrack always stops the
                 // search here, even when the barrack is below the row.
                 for (int j = count - 1; j >= 0; --j) {
-                    if (barracks[i][j].Type == 0)
+                    if (barracks[i][j].Type == Unit.TYPE_BUILDING)
                         return barracks[i][j];
                 }
             }
@@ -547,7 +547,7 @@ public class TowerManager : Singleton<TowerManager> {
         List<Barrack> result = new List<Barrack>();
         
         for (int i = 0; i < barracks.Length; ++i) {
-            if (barracks[i].Count > row && barracks[i][row].Type == 0)
+            if (barracks[i].Count > row && barracks[i][row].Type == Unit.TYPE_BUILDING)
                 result.Add(barracks[i][row]);
         }
         
@@ -556,7 +556,7 @@ public class TowerManager : Singleton<TowerManager> {
 
     internal Barrack GetBarrack(int row, int col) {
         Barrack result = null;
-        if (barracks[col].Count > row && barracks[col][row].Type == 0)
+        if (barracks[col].Count > row && barracks[col][row].Type == Unit.TYPE_BUILDING)
             result = barracks[col][row];
         return result;
     }
@@ -699,7 +699,7 @@ public class TowerManager : Singleton<TowerManager> {
         // When the new top of the column is empty or has Type 4, the roof is hidden. Otherwise the
         // roof sprite is swapped only if the new top's level differs from the destroyed one's. The
         // current barrackLevel sprite is reused, and other levels are loaded by path.
-        if (col.Count == 0 || col[col.Count-1].Type == 4) {
+        if (col.Count == 0 || col[col.Count-1].Type == Unit.TYPE_PILLAR) {
             barrackTops[b.Column].gameObject.SetActive(false);
         } else {
             Barrack newTop = col[col.Count - 1];
@@ -820,7 +820,7 @@ public class TowerManager : Singleton<TowerManager> {
         // The HP bar is shown unless the "CharHP" pref is exactly 0. A missing pref reads as 0 and
         // hides it.
         bool showHP = (PlayerPrefs.GetInt("CharHP") == 0 ? false : true);
-        ((Transform)towerObject.GetComponent<Transform>().Find("HPBar")).gameObject.SetActive(showHP);
+        towerObject.GetComponent<Transform>().Find("HPBar").gameObject.SetActive(showHP);
         return towerObject;
     }
 
