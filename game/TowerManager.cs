@@ -212,18 +212,18 @@ public class TowerManager : Singleton<TowerManager> {
     /// index outside the table throws.
     /// </summary>
     void InitStoryTowers(int levelIdx) {
-        int[] towers;
+        int[] towerCounts;
         if (PersonalManager.Instance.ProudMode) {
-            towers = new int[] {
+            towerCounts = new int[] {
                 2, 2, 3, 3, 4, 4, 4, 5, 5, 5, 4, 4, 3, 3, 3
             };
         } else {
-            towers = new int[] {
+            towerCounts = new int[] {
                 2, 2, 3, 3, 4, 4, 4, 5, 5, 5
             };
         }
         
-        numTowers = towers[levelIdx];
+        numTowers = towerCounts[levelIdx];
     }
 
     void InitStoryPlatforms(int levelIdx) {
@@ -576,7 +576,7 @@ public class TowerManager : Singleton<TowerManager> {
     /// MaxBarrack limit is reached or every column is full, a failure notice is shown.
     /// </summary>
     internal void ShowBarrackSelectors() {
-        bool shouldShow = true;
+        bool noneShown = true;
         if (numBarracks < gameManager.MaxBarrack) {
             for (int i = 0; i < selectorObjects.Length; i++) {
                 if (barracks[i].Count < NumTowers) {
@@ -585,7 +585,7 @@ public class TowerManager : Singleton<TowerManager> {
                     // gives y = 3.285714.
                     pos.y = barracks[i].Count + 1.285714f;
                     barrackSelectors[i].Position = pos;
-                    shouldShow = false;
+                    noneShown = false;
                     barrackSelectors[i].Show();
                 }
                 else
@@ -593,7 +593,7 @@ public class TowerManager : Singleton<TowerManager> {
             }
         }
 
-        if(shouldShow)
+        if(noneShown)
         {
             SoundManager.Instance.PlaySFX("Failed");
             NotificationBox.Instance.Show("Cannot build barrack anymore", 1);
@@ -758,23 +758,23 @@ public class TowerManager : Singleton<TowerManager> {
     /// further right than, and ties go after the walls already there. An empty list, or a wall left
     /// of all others, goes to the end.
     /// </summary>
-    internal void RegisterIceWall(IceWall i) {
+    internal void RegisterIceWall(IceWall wall) {
         if (iceWalls.Count > 0) {
-            float cur = i.Position.x;
+            float cur = wall.Position.x;
             LinkedListNode<IceWall> node = iceWalls.First;
             while (node != null) {
                 if (cur > node.Value.Position.x) {
-                    iceWalls.AddBefore(node, i);
+                    iceWalls.AddBefore(node, wall);
                     return;
                 }
                 node = node.Next;
             }
         }
-        iceWalls.AddLast(i);
+        iceWalls.AddLast(wall);
     }
 
-    internal void UnregisterIceWall(IceWall i) {
-        iceWalls.Remove(i);
+    internal void UnregisterIceWall(IceWall wall) {
+        iceWalls.Remove(wall);
     }
 
     void LoadEnemyPlatforms() {
