@@ -454,13 +454,13 @@ public class GameManager : Singleton<GameManager>
 	#endregion
 
 	#region Waves and enemies
-	internal void ShowSpawnWaveButton(bool flag)
+	internal void ShowSpawnWaveButton(bool show)
 	{
-		if (!flag && SpawnWindowShown)
+		if (!show && SpawnWindowShown)
 		{
 			spawnWindow.gameObject.SetActive(false);
 		}
-		spawnWaveButton.SetEnabled(flag);
+		spawnWaveButton.SetEnabled(show);
 	}
 
 	private void ToggleSpawnWindow()
@@ -619,15 +619,15 @@ public class GameManager : Singleton<GameManager>
 		}
 	}
 
-	internal void ShowEnemyHPBar(bool flag)
+	internal void ShowEnemyHPBar(bool show)
 	{
 		foreach (Enemy e in enemies)
 		{
-			e.ShowHPBar(flag);
+			e.ShowHPBar(show);
 		}
 		if (boss != null)
 		{
-			boss.ShowHPBar(flag);
+			boss.ShowHPBar(show);
 		}
 	}
 
@@ -747,28 +747,28 @@ public class GameManager : Singleton<GameManager>
 		}
 	}
 
-	internal void ShowCharacterHPBar(bool flag)
+	internal void ShowCharacterHPBar(bool show)
 	{
 		TowerManager towerManager = Singleton<TowerManager>.Instance;
 		foreach (Tower t in towerManager.GetTowers())
 		{
-			t.ShowHPBar(flag);
+			t.ShowHPBar(show);
 		}
 		foreach (Barrack b in towerManager.GetBarracks())
 		{
-			b.ShowHPBar(flag);
+			b.ShowHPBar(show);
 		}
 		foreach (Army a in melees)
 		{
-			a.ShowHPBar(flag);
+			a.ShowHPBar(show);
 		}
 		foreach (Army a in ranges)
 		{
-			a.ShowHPBar(flag);
+			a.ShowHPBar(show);
 		}
 		if (gameHero != null)
 		{
-			gameHero.ShowHPBar(flag);
+			gameHero.ShowHPBar(show);
 		}
 	}
 	#endregion
