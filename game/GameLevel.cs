@@ -156,10 +156,10 @@ public class GameLevel {
                 gl.totalEnemies += total;
 				
 				for (int k=1; k<stringPart.Length; ++k) {
-					string[] stringPart2 = stringPart[k].Split(countSeparator);
+					string[] idAndCount = stringPart[k].Split(countSeparator);
 					
-					int id = int.Parse(stringPart2[0]);
-					int n = int.Parse(stringPart2[1]);
+					int id = int.Parse(idAndCount[0]);
+					int n = int.Parse(idAndCount[1]);
 					// Ids in the codes start at 1 while enemy indices start at 0, so '11|5'
 					// becomes enemy 10 with count 5, and its name is taken from AlmanacMenu for
 					// that index.
