@@ -270,12 +270,12 @@ public class Princess : Unit {
 
         // Short wait so the knockback lands after the blast effect appears.
         yield return new WaitForSeconds(0.1f);
-        List<Enemy> les = GameManager.GetEnemies();
-        List<Enemy> melees = new List<Enemy>(les.Count);
+        List<Enemy> enemies = GameManager.GetEnemies();
+        List<Enemy> melees = new List<Enemy>(enemies.Count);
 
         // Only melee enemies are frozen and pushed back; the boss is pushed back but not frozen.
         // Melees are kept in a separate list so exactly those are resumed later.
-        foreach (Enemy e in les) {
+        foreach (Enemy e in enemies) {
             if (e != null && e is EnemyMelee) {
                 e.FreezeUpdate();
                 e.Knockback(12);
