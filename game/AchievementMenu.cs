@@ -63,7 +63,7 @@ public class AchievementMenu : GameGUIBack {
     }
 
     private void InitUI() {
-        Vector2 uiScale = (Vector2) GameGUI.uiScale;
+        Vector2 uiScale = GameGUI.uiScale;
 
         // Touch positions arrive in screen pixels, so the scroll view rect is scaled by the UI
         // scale before hit-testing; drawing still uses the unscaled scrollRect.
@@ -253,23 +253,23 @@ public class AchievementMenu : GameGUIBack {
         this.startTouchTime = -1;
     }
 
-    IEnumerator StartScrolling(float n) {
-        this.yScroll = n;
+    IEnumerator StartScrolling(float startSpeed) {
+        this.yScroll = startSpeed;
         // The decrement is fixed at 2% of the starting speed, so the fling lasts about 50 frames
         // whatever its size; the sign test stops it once yScroll crosses zero.
-        float time = 0.02f * this.yScroll;
+        float decrement = 0.02f * this.yScroll;
 
         if (this.yScroll > 0f) {
             while (this.yScroll > 0f) {
                 this.scrollPos.y += this.yScroll;
                 yield return null;
-                this.yScroll -= time;
+                this.yScroll -= decrement;
             }
         } else if (this.yScroll < 0f) {
             while (this.yScroll < 0f) {
                 this.scrollPos.y += this.yScroll;
                 yield return null;
-                this.yScroll -= time;
+                this.yScroll -= decrement;
             }
         }
     }
