@@ -257,9 +257,9 @@ public class AlmanacMenu : GameGUIBack
             else
             {
                 string spPath = "Sprites/PlayUI/btnBuletLocked";
-                Texture2D unlockedTex = Resources.Load<Texture2D>(spPath);
-                Texture2D unlockedSelTex = Resources.Load<Texture2D>(spPath + "Selected");
-                guardAlmanacButtons[page][0] = CreateAlmanacButton(startX, startY + 34, unlockedTex, unlockedSelTex);
+                Texture2D lockedTex = Resources.Load<Texture2D>(spPath);
+                Texture2D lockedSelTex = Resources.Load<Texture2D>(spPath + "Selected");
+                guardAlmanacButtons[page][0] = CreateAlmanacButton(startX, startY + 34, lockedTex, lockedSelTex);
                 guardAlmanacButtons[page][0].SetOnPressed(OnAlmanacLocked);
             }
             leftPanel[3].Add(guardAlmanacButtons[page][0]);
@@ -279,9 +279,9 @@ public class AlmanacMenu : GameGUIBack
                 else
                 {
                     string spPath = "Sprites/PlayUI/btnBuletLocked";
-                    Texture2D unlockedTex = Resources.Load<Texture2D>(spPath);
-                    Texture2D unlockedSelTex = Resources.Load<Texture2D>(spPath + "Selected");
-                    guardAlmanacButtons[page][i] = CreateAlmanacButton(startX, colY, unlockedTex, unlockedSelTex);
+                    Texture2D lockedTex = Resources.Load<Texture2D>(spPath);
+                    Texture2D lockedSelTex = Resources.Load<Texture2D>(spPath + "Selected");
+                    guardAlmanacButtons[page][i] = CreateAlmanacButton(startX, colY, lockedTex, lockedSelTex);
                     guardAlmanacButtons[page][i].SetOnPressed(OnAlmanacLocked);
                 }
                 leftPanel[3].Add(guardAlmanacButtons[page][i]);
@@ -319,9 +319,9 @@ public class AlmanacMenu : GameGUIBack
         else
         {
             string spPath = "Sprites/PlayUI/btnBuletLocked";
-            Texture2D unlockedTex = Resources.Load<Texture2D>(spPath);
-            Texture2D unlockedSelTex = Resources.Load<Texture2D>(spPath + "Selected");
-            guardAlmanacButtons[2][0] = CreateAlmanacButton(startX2, startY + 34, unlockedTex, unlockedSelTex);
+            Texture2D lockedTex = Resources.Load<Texture2D>(spPath);
+            Texture2D lockedSelTex = Resources.Load<Texture2D>(spPath + "Selected");
+            guardAlmanacButtons[2][0] = CreateAlmanacButton(startX2, startY + 34, lockedTex, lockedSelTex);
             guardAlmanacButtons[2][0].SetOnPressed(OnAlmanacLocked);
         }
         leftPanel[4].Add(guardAlmanacButtons[2][0]);
@@ -339,9 +339,9 @@ public class AlmanacMenu : GameGUIBack
             else
             {
                 string spPath = "Sprites/PlayUI/btnBuletLocked";
-                Texture2D unlockedTex = Resources.Load<Texture2D>(spPath);
-                Texture2D unlockedSelTex = Resources.Load<Texture2D>(spPath + "Selected");
-                guardAlmanacButtons[2][i] = CreateAlmanacButton(startX2, startY, unlockedTex, unlockedSelTex);
+                Texture2D lockedTex = Resources.Load<Texture2D>(spPath);
+                Texture2D lockedSelTex = Resources.Load<Texture2D>(spPath + "Selected");
+                guardAlmanacButtons[2][i] = CreateAlmanacButton(startX2, startY, lockedTex, lockedSelTex);
                 guardAlmanacButtons[2][i].SetOnPressed(OnAlmanacLocked);
             }
             leftPanel[4].Add(guardAlmanacButtons[2][i]);
@@ -380,9 +380,9 @@ public class AlmanacMenu : GameGUIBack
             else
             {
                 string spPath = "Sprites/PlayUI/btnBuletLocked";
-                Texture2D unlockedTex = Resources.Load<Texture2D>(spPath);
-                Texture2D unlockedSelTex = Resources.Load<Texture2D>(spPath + "Selected");
-                guardAlmanacButtons[3][i] = CreateAlmanacButton(startX2, startY, unlockedTex, unlockedSelTex);
+                Texture2D lockedTex = Resources.Load<Texture2D>(spPath);
+                Texture2D lockedSelTex = Resources.Load<Texture2D>(spPath + "Selected");
+                guardAlmanacButtons[3][i] = CreateAlmanacButton(startX2, startY, lockedTex, lockedSelTex);
                 guardAlmanacButtons[3][i].SetOnPressed(OnAlmanacLocked);
             }
             leftPanel[4].Add(guardAlmanacButtons[3][i]);
@@ -420,9 +420,9 @@ public class AlmanacMenu : GameGUIBack
                 else
                 {
                     string spPath = "Sprites/PlayUI/btnBuletLocked";
-                    Texture2D unlockedTex = Resources.Load<Texture2D>(spPath);
-                    Texture2D unlockedSelTex = Resources.Load<Texture2D>(spPath + "Selected");
-                    enemyAlmanacButtons[page][i] = CreateAlmanacButton(startX, startY, unlockedTex, unlockedSelTex);
+                    Texture2D lockedTex = Resources.Load<Texture2D>(spPath);
+                    Texture2D lockedSelTex = Resources.Load<Texture2D>(spPath + "Selected");
+                    enemyAlmanacButtons[page][i] = CreateAlmanacButton(startX, startY, lockedTex, lockedSelTex);
                     enemyAlmanacButtons[page][i].SetOnPressed(OnAlmanacLocked);
                 }
                 leftPanel[1].Add(enemyAlmanacButtons[page][i]);
@@ -453,9 +453,9 @@ public class AlmanacMenu : GameGUIBack
                 else
                 {
                     string spPath = "Sprites/PlayUI/btnBuletLocked";
-                    Texture2D unlockedTex = Resources.Load<Texture2D>(spPath);
-                    Texture2D unlockedSelTex = Resources.Load<Texture2D>(spPath + "Selected");
-                    enemyAlmanacButtons[page][i] = CreateAlmanacButton(startX, startY, unlockedTex, unlockedSelTex);
+                    Texture2D lockedTex = Resources.Load<Texture2D>(spPath);
+                    Texture2D lockedSelTex = Resources.Load<Texture2D>(spPath + "Selected");
+                    enemyAlmanacButtons[page][i] = CreateAlmanacButton(startX, startY, lockedTex, lockedSelTex);
                     enemyAlmanacButtons[page][i].SetOnPressed(OnAlmanacLocked);
                 }
                 leftPanel[2].Add(enemyAlmanacButtons[page][i]);
@@ -632,8 +632,7 @@ public class AlmanacMenu : GameGUIBack
                 {
                     if (b == enemyAlmanacButtons[page][i])
                     {
-                        int ret = page * 5 + i;
-                        return ret;
+                        return page * 5 + i;
                     }
                 }
             }
@@ -644,16 +643,14 @@ public class AlmanacMenu : GameGUIBack
             {
                 if (b == enemyAlmanacButtons[4][i])
                 {
-                    int ret = i * 5 + 4;
-                    return ret;
+                    return i * 5 + 4;
                 }
             }
             for (int i = 0; i < enemyAlmanacButtons[5].Length; i++)
             {
                 if (b == enemyAlmanacButtons[5][i])
                 {
-                    int ret = 20 + i;
-                    return ret;
+                    return 20 + i;
                 }
             }
         }
@@ -674,8 +671,7 @@ public class AlmanacMenu : GameGUIBack
                 {
                     if (b == guardAlmanacButtons[page][i])
                     {
-                        int ret = page * 5 + i;
-                        return ret;
+                        return page * 5 + i;
                     }
                 }
             }
@@ -686,16 +682,14 @@ public class AlmanacMenu : GameGUIBack
             {
                 if (b == guardAlmanacButtons[2][i])
                 {
-                    int ret = i + 10;
-                    return ret;
+                    return i + 10;
                 }
             }
             for (int i = 0; i < guardAlmanacButtons[3].Length; i++)
             {
                 if (b == guardAlmanacButtons[3][i])
                 {
-                    int ret = i + 15;
-                    return ret;
+                    return i + 15;
                 }
             }
         }
@@ -759,18 +753,18 @@ public class AlmanacMenu : GameGUIBack
         return enemyDescriptions[enemyId];
     }
 
-    internal static string GetGuardName(int enemyId)
+    internal static string GetGuardName(int guardId)
     {
-        return guardNames[enemyId];
+        return guardNames[guardId];
     }
 
-    internal static string GetGuardInfoName(int enemyId)
+    internal static string GetGuardInfoName(int guardId)
     {
-        return guardInfoNames[enemyId];
+        return guardInfoNames[guardId];
     }
 
-    internal static string GetGuardDesc(int enemyId)
+    internal static string GetGuardDesc(int guardId)
     {
-        return guardDescriptions[enemyId];
+        return guardDescriptions[guardId];
     }
 }
