@@ -667,7 +667,7 @@ public class LevelSelection : GameGUI
 
 		// Init buttons
 		levelPanel = new GContainer();
-		levelPanel.SetBounding(new Rect(0, 0, 800, 480));
+		levelPanel.SetBounding(new Rect(0, 0, ORIGINAL_WIDTH, ORIGINAL_HEIGHT));
 
         // prepare level buttons
         int total_level = 15;
@@ -680,8 +680,8 @@ public class LevelSelection : GameGUI
             new int[]{543, 381}, new int[]{603, 273}, new int[]{144, 229}, new int[]{82, 155}, new int[]{188, 125}
         };
 
-        bool isLevel1, isLevel2, isLevel3;
-        isLevel1 = isLevel2 = isLevel3 = false;
+        bool newStoryLevel, newMinoLevel, newHarpieLevel;
+        newStoryLevel = newMinoLevel = newHarpieLevel = false;
         // Compare the freshly scanned progress with the remembered value; only a rise marks the
         // branch as newly unlocked, which starts the unlock animation after the buttons exist.
         int nextIdx = GetLastUnlockedMapStory(levels);
@@ -689,18 +689,18 @@ public class LevelSelection : GameGUI
             lastUnlockedIdxStory = nextIdx;
             // When the scan returns START_MINO, every story level is done and there is no new
             // story button to animate.
-            if (nextIdx < START_MINO) { isLevel1 = true; }
+            if (nextIdx < START_MINO) { newStoryLevel = true; }
         }
         nextIdx = GetLastUnlockedMapMino(levels);
         // The >= check filters out the -2 result, which means this branch is not available yet.
         if (nextIdx >= START_MINO && lastUnlockedIdxMino < nextIdx) {
             lastUnlockedIdxMino = nextIdx;
-            if (nextIdx < START_HARPIE) { isLevel2 = true; }
+            if (nextIdx < START_HARPIE) { newMinoLevel = true; }
         }
         nextIdx = GetLastUnlockedMapHarpie(levels);
         if (nextIdx >= START_HARPIE && lastUnlockedIdxHarpie < nextIdx) {
             lastUnlockedIdxHarpie = nextIdx;
-            if (nextIdx < levels.Length) { isLevel3 = true; }
+            if (nextIdx < levels.Length) { newHarpieLevel = true; }
         }
 
         // Buttons are created only up to each branch's newest unlocked index; levelButtons entries
@@ -724,13 +724,13 @@ public class LevelSelection : GameGUI
             newLevelButtons[i].Visible = false;
         }
 
-        if (isLevel1) {
+        if (newStoryLevel) {
             StartCoroutine(ShowNewLevel(lastUnlockedIdxStory));
         }
-        if (isLevel2) {
+        if (newMinoLevel) {
             StartCoroutine(ShowNewLevel(lastUnlockedIdxMino));
         }
-        if (isLevel3) {
+        if (newHarpieLevel) {
             StartCoroutine(ShowNewLevel(lastUnlockedIdxHarpie));
         }
     }
@@ -868,9 +868,9 @@ public class LevelSelection : GameGUI
 
         // Play new level VFX
         if (newLevelFXTransform[idx] == null) {
-            GameObject prefab = Instantiate(Resources.Load("Prefabs/Particles/NewLevelFX")) as GameObject;
-            newLevelFXTransform[idx] = prefab.GetComponent<Transform>();
-            newLevelFX[idx] = prefab.GetComponent<ParticleSystem>();
+            GameObject fxObject = Instantiate(Resources.Load("Prefabs/Particles/NewLevelFX")) as GameObject;
+            newLevelFXTransform[idx] = fxObject.GetComponent<Transform>();
+            newLevelFX[idx] = fxObject.GetComponent<ParticleSystem>();
         }
         newLevelFXTransform[idx].position = newLevelButton.WorldPos;
         newLevelFX[idx].Play();
