@@ -406,10 +406,10 @@ public class MainMenu : GameGUI
 
 		// Non-short-circuit ORs; all three flags are read either way. Any open overlay disables
 		// the main buttons beneath it.
-		bool mainUiEnabled = selectSlot | isAbout;
-		mainUiEnabled = mainUiEnabled | rateUs;
+		bool overlayOpen = selectSlot | isAbout;
+		overlayOpen = overlayOpen | rateUs;
 
-		GUI.enabled = !mainUiEnabled;
+		GUI.enabled = !overlayOpen;
 
 		// Before the intro ends, the main UI is still drawn but invisible and inert. This keeps
 		// the layout set up without letting presses through.
@@ -716,10 +716,10 @@ public class MainMenu : GameGUI
 		GUIStyle descStyle = new GUIStyle(skin.label);
 		descStyle.fontSize = 18;
 
-		GUIStyle descStyle2 = new GUIStyle(descStyle);
-		descStyle2.normal.textColor = new Color32(235, 235, 235, 255);
+		GUIStyle classicDescStyle = new GUIStyle(descStyle);
+		classicDescStyle.normal.textColor = new Color32(235, 235, 235, 255);
 
-		GLabel label = new GLabel(classicDesc, descStyle2);
+		GLabel label = new GLabel(classicDesc, classicDescStyle);
 		label.SetBounding(new Rect(52, 145, 200, 160));
 		modeSelectionBox.Add(label);
 
