@@ -649,7 +649,7 @@ public class TutorialScene : Singleton<TutorialScene>
 				archer.ClassArmy.UpgradeClass();
 				inputManager.RemoveAllTapPlay();
 
-				Vector3 pos = (Vector3)archer.Position;
+				Vector3 pos = archer.Position;
 				pos.x -= 0.2f;
 				ParticlePoolManager.Instance.ShowLevelUp(pos);
 
