@@ -111,7 +111,7 @@ public class UpgradeMenu : GameGUIBack
     //create UI element
     private void InitUI(GUISkin skin)
     {
-        Texture starText = (Texture)Resources.Load<Texture2D>("UI/bintang-text");
+        Texture starText = Resources.Load<Texture2D>("UI/bintang-text");
         starsLabel = new GImageLabel(starText, personalManager.StarUsed + " / " + personalManager.TotalStar);
         starsLabel.SetBounding(new Rect(475, 31, 110, 30));
         starsLabel.SetTextOffset(10, -2);
@@ -153,23 +153,23 @@ public class UpgradeMenu : GameGUIBack
         upgradeTreeButtons = new GImageButton[upgradeStyles.Length][];
         // Rows start at y 27 and step 71, and columns start at x 89 and step 73; for example, row
         // 2, column 3 sits at (308, 169).
-        int row = 27;
+        int y = 27;
         for (int i = 0; i < upgradeTreeButtons.Length;i++)
         {
-            int col = 89;
+            int x = 89;
             upgradeTreeButtons[i] = new GImageButton[upgradeStyles[i].Length];
             for (int j = 0; j < upgradeTreeButtons[i].Length;j++)
             {
                 upgradeTreeButtons[i][j]=new GImageButton(string.Empty, upgradeStyles[i][j]);
-                upgradeTreeButtons[i][j].SetBounding(new Rect(col, row, 60, 60));
+                upgradeTreeButtons[i][j].SetBounding(new Rect(x, y, 60, 60));
                 // Column 0 gets no handler, so presses reach OnPressed only for columns 1–4.
                 if (j>0)
                 {
                     upgradeTreeButtons[i][j].SetOnPressed(OnPressed);
                 }
-                col += 73;
+                x += 73;
             }
-            row += 71;
+            y += 71;
         }
 
         // Six rows of four entries in folderPath order; the optional action argument is left unset
@@ -320,7 +320,7 @@ public class UpgradeMenu : GameGUIBack
                         // column 4, giving 3, 5, 7 and 10; the two-digit value for column 4 sits 5
                         // px further left.
                         int cost = j * 2;
-                        if (j == 4)
+                        if (j == PersonalManager.UPGRADE_FINAL)
                         {
                             cost += 2;
                             costLabel.SetBounding(new Rect(35, 135, 60, 25));
