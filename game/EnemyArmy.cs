@@ -120,9 +120,9 @@ public abstract class EnemyArmy : Enemy {
     internal override void ApplyAilment(int code) {
         switch (code) {
             // Ailment codes: 1 is freeze, 2 is slow, 3 is poison. Other codes are ignored.
-            case 1: StartCoroutine(StartFreeze()); break;
-            case 3: StartCoroutine(StartPoisoned()); break;
-            case 2: StartCoroutine(StartSlow()); break;
+            case FREEZE: StartCoroutine(StartFreeze()); break;
+            case POISON: StartCoroutine(StartPoisoned()); break;
+            case SLOW: StartCoroutine(StartSlow()); break;
         }
     }
 
