@@ -18,7 +18,7 @@ public abstract class EnemyArcher : EnemyArmy {
 
     protected override void Awake() {
         // Set before base.Awake, which may read unitType.
-        unitType = 2;
+        unitType = TYPE_ARCHER;
         base.Awake();
         borderPassed = true;
     }

@@ -18,7 +18,7 @@ public abstract class EnemyMage : EnemyArmy {
     protected override void Awake() {
         base.Awake();
         // Set after base.Awake, which differs from the archer, which sets it before.
-        unitType = 3;
+        unitType = TYPE_MAGE;
         magicAttackObjects = new GameObject[2];
         magicAttackTransform = new Transform[2];
         magicAttackBody = new Rigidbody2D[2];

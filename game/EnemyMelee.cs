@@ -14,7 +14,7 @@ public abstract class EnemyMelee : EnemyArmy {
 
     protected override void Awake() {
         base.Awake();
-        unitType = 1;
+        unitType = TYPE_NORMAL;
         borderPassed = false;
 
         // A subclass may set attackSFX before this runs; otherwise the default applies.
@@ -98,7 +98,7 @@ public abstract class EnemyMelee : EnemyArmy {
 
     internal override IEnumerator Hit(Unit u, GameEnum.AttackType element) {
         // Counters only hits from units of type 1, and ignores neutral skill attacks.
-        if (u == null || u.Type != 1) yield break;
+        if (u == null || u.Type != TYPE_NORMAL) yield break;
 
         if (element == GameEnum.AttackType.SKILL_NEUTRAL) yield break;
 

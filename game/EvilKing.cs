@@ -36,7 +36,7 @@ public class EvilKing : Boss
     protected override void Awake()
     {
         base.Awake();
-        unitType = 3;
+        unitType = TYPE_MAGE;
         borderPassed = false;
 
         var barrierTransform = unitTransform.Find("Barrier");

@@ -36,7 +36,7 @@ public class GoblinArmor : EnemyMelee {
 
     protected override int ProcessDamage(Unit u, int dmg, GameEnum.AttackType element) {
         // Takes 80% damage from type-2 units (archers), truncated: 10 becomes 8.
-        if (u.Type == 2) {
+        if (u.Type == TYPE_ARCHER) {
             dmg = (int)(dmg * 0.8f);
         }
         return dmg;

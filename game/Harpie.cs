@@ -23,7 +23,7 @@ public class Harpie : Boss
         dustFX = dustTransform.gameObject;
         dustFX.SetActive(false);
 
-        unitType = 1;
+        unitType = TYPE_NORMAL;
         borderPassed = false;
     }
 

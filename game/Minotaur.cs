@@ -25,7 +25,7 @@ public class Minotaur : Boss
         dustFX = dustTransform.gameObject;
         dustFX.SetActive(false);
 
-        unitType = 1;
+        unitType = TYPE_NORMAL;
         borderPassed = false;
     }
 
