@@ -73,7 +73,7 @@ public class Harpie : Boss
                 yield return new WaitForFixedUpdate();
             }
 
-            int targetCol = Random.Range(0, 4);
+            int targetCol = Random.Range(0, TowerManager.NWIDTH);
             // The random column is kept only if its ground barrack exists; otherwise the dive
             // falls back to the current target's column.
             if (towerManager.GetBarrack(0, targetCol) == null)
