@@ -33,13 +33,13 @@ public abstract class EnemyMelee : EnemyArmy {
         Forward(true);
     }
 
-    protected void Forward(bool flag) {
-        Move(flag);
-        idle = flag;
+    protected void Forward(bool walk) {
+        Move(walk);
+        idle = walk;
     }
 
-    protected void Move(bool flag) {
-        if (flag) {
+    protected void Move(bool walk) {
+        if (walk) {
             Vector2 vv = enemyBody.velocity;
             vv.x = -Speed;
             enemyBody.velocity = vv;
