@@ -31,12 +31,12 @@ public abstract class EnemyArcher : EnemyArmy {
         arrows = new Projectile[2];
 
         for (int i = 0; i < arrowObjects.Length; i++) {
-            GameObject temp = CreateArrow();
-            arrowTransforms[i] = temp.GetComponent<Transform>();
-            arrowBodies[i] = temp.GetComponent<Rigidbody2D>();
-            arrows[i] = temp.GetComponent<ArrowEnemy>();
-            temp.SetActive(false);
-            arrowObjects[i] = temp;
+            GameObject arrow = CreateArrow();
+            arrowTransforms[i] = arrow.GetComponent<Transform>();
+            arrowBodies[i] = arrow.GetComponent<Rigidbody2D>();
+            arrows[i] = arrow.GetComponent<ArrowEnemy>();
+            arrow.SetActive(false);
+            arrowObjects[i] = arrow;
         }
     }
 
