@@ -123,8 +123,7 @@ public abstract class EnemyArcher : EnemyArmy {
     }
 
     private static GameObject CreateArrow() {
-        GameObject arrow = (GameObject)Instantiate(Resources.Load("Prefabs/Particles/Enemy/Arrow"));
-        return arrow;
+        return (GameObject)Instantiate(Resources.Load("Prefabs/Particles/Enemy/Arrow"));
     }
 
     internal override void Destroy() {

@@ -95,8 +95,7 @@ public abstract class EnemyMage : EnemyArmy {
     }
 
     private static GameObject CreateMagicAttackParticle() {
-        GameObject fireball = (GameObject)Instantiate(Resources.Load("Prefabs/Particles/Enemy/DarkFire"));
-        return fireball;
+        return (GameObject)Instantiate(Resources.Load("Prefabs/Particles/Enemy/DarkFire"));
     }
 
     internal override void Destroy() {

@@ -274,10 +274,8 @@ public class EvilKing : Boss
 
         yield return new WaitForSeconds(1f);
 
-        SoundManager sm = Singleton<SoundManager>.Instance;
-
         // dialog 1 : We did it!!
-        sm.SetBGMVolume(0.5f);
+        Singleton<SoundManager>.Instance.SetBGMVolume(0.5f);
         Singleton<GameManager>.Instance.Pause(false);
         DialogManager dialogManager = DialogManager.Instance;
         dialogManager.ShowDialog(DialogManager.ParseScene("c|n|0:l,14:125,5:r|WE DID IT!!;c|n|14:125,0:l,5:r|WE DID IT!!;c|n|6:r,0:l,14:125|Wait a minute, I hear something..."), true);
