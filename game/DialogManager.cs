@@ -38,7 +38,7 @@ public class DialogManager : GameGUI
     public const int TAKO_SHOCK = 16;
 
     /// <summary>
-    /// Scene data format: scenes split by '@', dialogs by ';', fields "text|sfx|actors|bgm", actors
+    /// Scene data format: scenes split by '@', dialogs by ';', fields "bgm|sfx|actors|text", actors
     /// by ',', and each actor as "spriteId:x".
     /// </summary>
     private static readonly char[] sceneSeparator = new char[] { '@' };
@@ -392,28 +392,28 @@ public class DialogManager : GameGUI
             // Each dialog needs at least four '|' fields. A trailing ';' produces an empty dialog
             // and throws IndexOutOfRangeException.
             string[] element = dialogArray[i].Split(elementSeparator);
-            string text = element[0];
+            string bgm = element[0];
             string sfx = element[1];
             string[] actorData = element[2].Split(actorSeparator);
 
             Dialog.Actor[] actors = new Dialog.Actor[actorData.Length];
             for (int j = 0; j < actorData.Length; j++)
             {
-                string[] temp = actorData[j].Split(actorElementSeparator);
-                int idx = int.Parse(temp[0]);
+                string[] actorFields = actorData[j].Split(actorElementSeparator);
+                int idx = int.Parse(actorFields[0]);
                 int x;
                 // A non-numeric x is a keyword: "l" places the actor at the left edge, and
                 // anything else aligns the sprite to the right edge.
-                if (!int.TryParse(temp[1], out x))
+                if (!int.TryParse(actorFields[1], out x))
                 {
-                    if (temp[1].Equals("l")) x = 0;
+                    if (actorFields[1].Equals("l")) x = 0;
                     else x = ORIGINAL_WIDTH - actorSprites[idx].width;
                 }
                 actors[j] = new Dialog.Actor(idx, x);
             }
-            string bgm = element[3];
+            string text = element[3];
 
-            scene.AddDialog(new Dialog(actors, bgm, text, sfx));
+            scene.AddDialog(new Dialog(actors, text, bgm, sfx));
         }
 
         return scene;
