@@ -394,11 +394,11 @@ class AchievementManager : Singleton<AchievementManager>
                     Social.ReportProgress (achievements [i].googlePlayId, 100f, achievementListener);
                 }
 
-                Node temp = now;
+                Node unlockedNode = now;
                 now = now.Next;
                 // A removed head hands the start of the next pass on to the node after it.
-                if (temp == firstNode && now != null) firstNode = now;
-                temp.Remove();
+                if (unlockedNode == firstNode && now != null) firstNode = now;
+                unlockedNode.Remove();
             }
             else
                 now = now.Next;
