@@ -151,7 +151,7 @@ class AchievementManager : Singleton<AchievementManager>
 
             // subAchievement 2
             new Achievement("MarchB", "Charge", "Passed Level 5", () => !gameManager.Playing && gameManager.Win, "ACHIEVEMENT_ID_07"),
-            new Achievement("MarchS", "Cheerful March", "Beat 10 Tako Challenge", () => !gameManager.Playing && gameManager.Win && personalManager.TakoChallengeCompleted >= LEVEL1_ID, "ACHIEVEMENT_ID_08"),
+            new Achievement("MarchS", "Cheerful March", "Beat 10 Tako Challenge", () => !gameManager.Playing && gameManager.Win && personalManager.TakoChallengeCompleted >= 10, "ACHIEVEMENT_ID_08"),
             new Achievement("MarchG", "Brave March", "Won in all 45 Levels", () => !gameManager.Playing && gameManager.Win && personalManager.TotalLevelCompleted == 45, "ACHIEVEMENT_ID_09"),
 
             // subAchievement 3
@@ -261,8 +261,8 @@ class AchievementManager : Singleton<AchievementManager>
 
         if (level >= LEVEL1_ID)
         {
-            Node first = new Node(ALMANAC_ID), last = first;
-            last = AddList(last, new int[] { ALMANAC_ID + 1, LEVEL1_ID, LEVEL1_ID + 1, 30, 31, 32, 33, 34, 35, 43 });
+            Node first = new Node(8), last = first;
+            last = AddList(last, new int[] { 9, 10, 11, 30, 31, 32, 33, 34, 35, 43 });
 
             if (level > GetLevelId(1))
             {
