@@ -344,11 +344,11 @@ class AchievementManager : Singleton<AchievementManager>
             StartCoroutine(CheckAchievement(first));
             StartCoroutine(ShowNewAchievement());
         }
-        else if (level == 3)
+        else if (level == MAINMENU_ID)
         {
             dirtyData = true;
         }
-        else if (level == 5)
+        else if (level == SHOP_ID)
         {
             Node first = new Node(33);
             AddList(first, new int[] { 34, 35 });
