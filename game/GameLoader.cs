@@ -31,8 +31,8 @@ public class GameLoader : GameGUI {
 		
 		Instantiate (Resources.Load("OpenIABEventManager"));
 		
-		float width, height, rw, rh, scale;
-		width = height = 0;
+		float x, y, rw, rh, scale;
+		x = y = 0;
 		
 		int currWidth = Screen.width;
 		int currHeight = Screen.height;
@@ -46,16 +46,16 @@ public class GameLoader : GameGUI {
 			rw = scale*800;
 			rh = currHeight;
 			
-			width = - ((rw-currWidth)/2);
+			x = - ((rw-currWidth)/2);
 		} else {
 			scale = currWidth/800.0f;
 			rw = currWidth;
 			rh = scale*480;
 			
-			height = -((rh-currHeight)/2);
+			y = -((rh-currHeight)/2);
 		}
 		
-		splashRect = new Rect(width, height, rw, rh);
+		splashRect = new Rect(x, y, rw, rh);
 		splash = true;
 		
 		if (splash) {
