@@ -41,7 +41,7 @@ public class GameLoader : GameGUI {
 		// screen the ratio 1.33 is below 1.67, so scale is 1.6, the image is 1280 by 768 and
 		// starts at x -128, cropping equal strips on the left and right. Wider screens fill the
 		// width and crop the top and bottom instead.
-		if ((float)currWidth/(float)currHeight < (800.0f/480.0f)) {
+		if ((float)currWidth/currHeight < (800.0f/480.0f)) {
 			scale = currHeight/480.0f;
 			rw = scale*800;
 			rh = currHeight;
