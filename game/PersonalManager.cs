@@ -714,8 +714,7 @@ internal sealed class PersonalManager
 
     public void AddItem(GameEnum.ShopItem item)
     {
-        int shopItem = (int)item;
-        inventory[shopItem]++;
+        inventory[(int)item]++;
     }
 
     public bool GetKingChallenge(int levelIdx)
@@ -760,8 +759,7 @@ internal sealed class PersonalManager
 
     public int GetItemCount(GameEnum.ShopItem item)
     {
-        int shopItem = (int)item;
-        return inventory[shopItem];
+        return inventory[(int)item];
     }
 
     /// <summary>
@@ -914,13 +912,11 @@ internal sealed class PersonalManager
 
         using (StreamReader reader = new StreamReader(File.OpenRead(filePath)))
         {
-            string start = reader.ReadToEnd();
-            byte[] b = Convert.FromBase64String(start);
+            byte[] b = Convert.FromBase64String(reader.ReadToEnd());
             using (MemoryStream stream = new MemoryStream(b))
             {
                 XmlSerializer serializer = new XmlSerializer(typeof(PersonalData));
-                PersonalData result = (PersonalData)serializer.Deserialize(stream);
-                return result;
+                return (PersonalData)serializer.Deserialize(stream);
             }
         }
     }
