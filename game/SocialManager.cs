@@ -14,8 +14,8 @@ public static class SocialManager  {
         
         // Escaping keeps spaces and brackets intact inside the mailto query.
         subject = System.Uri.EscapeDataString(subject);
-        string body = "mailto:" + email + "?subject=" + subject;
-        Application.OpenURL(body);
+        string mailtoUrl = "mailto:" + email + "?subject=" + subject;
+        Application.OpenURL(mailtoUrl);
     }
     public static void RateApp(){
         Application.OpenURL("market://details?id=com.BelraLin.OwnKingdom");
