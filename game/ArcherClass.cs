@@ -220,7 +220,7 @@ public class ArcherClass : RangeClass {
 			e = GetRowEnemy (enemyList);
 			if (e == null) {
 				// Enemies closer than 0.7 units in x, or behind the unit, are never targeted.
-				e = enemyList.Find((Enemy obj) => obj.Position.x - 0.7f > x);
+				e = enemyList.Find((Enemy enemy) => enemy.Position.x - 0.7f > x);
 			}
 		} else if (cnt > 0) {
 			if (enemyList [0].Position.x - 0.7f > x)
@@ -299,9 +299,7 @@ public class ArcherClass : RangeClass {
 		Idle ();
 	}
 	static protected GameObject CreateArrow() {
-		GameObject go = (GameObject) UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Particles/Character/Arrow"));
-
-		return go;
+		return (GameObject) UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Particles/Character/Arrow"));
 	}
 	/// <summary>
 	/// Pays the promotion price from the max-level row, swaps the unit's class and then destroys
