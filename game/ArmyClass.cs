@@ -110,7 +110,7 @@ public abstract class ArmyClass {
 	}
 	
 	protected static RuntimeAnimatorController LoadAnimator(string path) {
-		return (RuntimeAnimatorController)Resources.Load<RuntimeAnimatorController>("Sprites/Character/"+path);
+		return Resources.Load<RuntimeAnimatorController>("Sprites/Character/"+path);
 	}
 	
 	internal virtual IEnumerator OnTriggerStay2D(Collider2D other) {
