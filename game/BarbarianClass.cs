@@ -29,12 +29,12 @@ private static readonly int[] DELAY_SKILL=new int[]{45,45};
 private bool delayAxeBlast;
 private int axeBlastDelayLeft;
 internal static Status BaseStatus{get{
-Status a=STATUS[0];
+Status s=STATUS[0];
 // Health rounds up and attack and defense truncate; 400 health with a 1.1 modifier gives 440.
-a.baseHP=Mathf.CeilToInt(a.baseHP*SwordsmanClass.healthMod);
-a.attackPower=(int)(a.attackPower*SwordsmanClass.attackMod);
-a.defense=(int)(a.defense*SwordsmanClass.defenseMod);
-return a;
+s.baseHP=Mathf.CeilToInt(s.baseHP*SwordsmanClass.healthMod);
+s.attackPower=(int)(s.attackPower*SwordsmanClass.attackMod);
+s.defense=(int)(s.defense*SwordsmanClass.defenseMod);
+return s;
 }
 }
 internal override int Price{get{
@@ -57,19 +57,19 @@ return SPRITE_NAMES;
 protected override void Init(Army swordsman){
 Title="Barbarian";
 unitAnimator.runtimeAnimatorController=BarbarianClass.animatorController;
-((BoxCollider2D)unit.GetComponent<BoxCollider2D>()).center=BarbarianClass.COLLIDER_CENTER;
+unit.GetComponent<BoxCollider2D>().center=BarbarianClass.COLLIDER_CENTER;
 stat=new Status[STATUS.Length];
-for(int a=0;a<stat.Length;a++){
-stat[a]=STATUS[a];
+for(int i=0;i<stat.Length;i++){
+stat[i]=STATUS[i];
 }
-int b=DIAMOND_COST,c=525;
+int upgradePrice=DIAMOND_COST,retirePrice=525;
 // Shockwave has price 0, so no price is shown and, before the first wave, RangeClass locks it.
-prices=new int[][]{new int[]{b,(int)(0.5f*b),c,0},new int[]{-1,b,c,0}};
+prices=new int[][]{new int[]{upgradePrice,(int)(0.5f*upgradePrice),retirePrice,0},new int[]{-1,upgradePrice,retirePrice,0}};
 labelTexts=new string[][]{new string[]{"Upgrade","Heal","Retire","Shockwave"},new string[]{"Max","Heal","Retire","Shockwave"}};
 handlers=new GameButton.OnActionEvent[][]{new GameButton.OnActionEvent[]{new GameButton.OnActionEvent(TryUpgradeClass),new GameButton.OnActionEvent(TryHeal),new GameButton.OnActionEvent(Retire),new GameButton.OnActionEvent(TryAxeBlast)},new GameButton.OnActionEvent[]{new GameButton.OnActionEvent(CloseActionWindow),new GameButton.OnActionEvent(TryHeal),new GameButton.OnActionEvent(Retire),new GameButton.OnActionEvent(TryAxeBlast)}};
 confirmHandlers=new GameButton.OnActionEvent[][]{new GameButton.OnActionEvent[4]{new GameButton.OnActionEvent(delegate (){
-Status d=stat[1];
-boxClassInfo.SetInfo(d,BoxClassInfo.ClassInfo.WARRIOR);
+Status s=stat[1];
+boxClassInfo.SetInfo(s,BoxClassInfo.ClassInfo.WARRIOR);
 boxClassInfo.ShowOnActionWindow();
 }
 ),null,null,null},new GameButton.OnActionEvent[4]};
@@ -98,10 +98,10 @@ base.OnTap(ev);
 // While the skill is cooling down, the tap reapplies the cooldown overlay to slot 3 after the base
 // OnTap has rebuilt the buttons.
 if(delayAxeBlast){
-int r=3;
-actionWindow.RemoveConfirm(4,r);
-ShowDelay(r);
-SetDelayText(r,axeBlastDelayLeft);
+int index=3;
+actionWindow.RemoveConfirm(4,index);
+ShowDelay(index);
+SetDelayText(index,axeBlastDelayLeft);
 }}
 private void TryAxeBlast(){
 CloseActionWindow();
