@@ -171,11 +171,9 @@ public class FireMageClass : MageClass {
   }
   
   protected override GameObject CreateMagicAttackParticle() {
-    GameObject partObj = (GameObject)UnityEngine.Object.Instantiate(
+    return (GameObject)UnityEngine.Object.Instantiate(
         Resources.Load("Prefabs/Particles/Character/FireMageAttack")
     );
-    
-    return partObj;
   }
   
   private void TryUpgradeFireWizard() {

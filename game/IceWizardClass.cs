@@ -189,13 +189,11 @@ public class IceWizardClass : WaterMageClass {
   }
   
   protected override GameObject CreateMagicAttackParticle() {
-    GameObject partObj = (GameObject)UnityEngine.Object.Instantiate(
+    return (GameObject)UnityEngine.Object.Instantiate(
         Resources.Load(
             "Prefabs/Particles/Character/IceWizardAttack"
         )
     );
-    
-    return partObj;
   }
   
   override internal void OnTap(TouchEvent ev) {
