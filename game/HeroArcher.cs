@@ -244,7 +244,7 @@ public class HeroArcher : Hero {
 		while (timer.ElapsedMilliseconds < 500) {
 			yield return null;
 
-			float progress = (float) timer.ElapsedMilliseconds / 500f;
+			float progress = timer.ElapsedMilliseconds / 500f;
 			cLayer.a = Mathf.Lerp(0f, 0.8f, progress);
 			cCutscene.a = Mathf.Lerp(0f, 2f, progress);
 			// Lerping from the current x each frame gives an easing slide rather than a linear
@@ -267,7 +267,7 @@ public class HeroArcher : Hero {
 		while (timer.ElapsedMilliseconds < 500) {
 			yield return null;
 
-			float progress = (float) timer.ElapsedMilliseconds / 500f;
+			float progress = timer.ElapsedMilliseconds / 500f;
 			cLayer.a = Mathf.Lerp(0.8f, 0f, progress);
 			cCutscene.a = Mathf.Lerp(1f, 0f, progress);
 			pos.x = Mathf.Lerp(pos.x, endX, progress);
