@@ -53,9 +53,9 @@ public class HeroMelee : Hero
 		flyingSword = GameManager.CreateObject("Particles/Character/FlyingSword").GetComponent<ThrowingAttack>();
 		// Four quake waves are created once and reused on every cast.
 		swordQuake = new ThroughAttack[4];
-		for (int a = 0; a < swordQuake.Length; a++)
+		for (int i = 0; i < swordQuake.Length; i++)
 		{
-			swordQuake[a] = GameManager.CreateObject("Particles/Character/SwordQuake").GetComponent<ThroughAttack>();
+			swordQuake[i] = GameManager.CreateObject("Particles/Character/SwordQuake").GetComponent<ThroughAttack>();
 		}
 	}
 
