@@ -19,7 +19,7 @@ public class HunterClass : ArcherClass {
 	};
 
 	/// <summary>
-	/// While delayHeal is set, tapping replaces the heal confirm in row 1 with a countdown of
+	/// While delayHeal is set, tapping replaces the heal confirm on button 1 with a countdown of
 	/// healDelayLeft.
 	/// </summary>
 	protected bool delayHeal;
@@ -162,14 +162,14 @@ public class HunterClass : ArcherClass {
 	}
 	internal override void OnTap(TouchEvent ev) {
 		// The base tap handling builds the action window first, so the delay display can override
-		// its row 1 afterwards.
+		// its button 1 afterwards.
 		base.OnTap (ev);
 
 		if (delayHeal) {
-			int row = 1;
-			actionWindow.RemoveConfirm (3, row);
-			ShowDelay (row);
-			SetDelayText (row, healDelayLeft);
+			int index = 1;
+			actionWindow.RemoveConfirm (3, index);
+			ShowDelay (index);
+			SetDelayText (index, healDelayLeft);
 		}
 	}
 	protected void TryHeal () {
