@@ -59,11 +59,11 @@ public class KnightClass : SwordsmanClass {
         unitAnimator.runtimeAnimatorController = animatorController;
         unit.GetComponent<BoxCollider2D>().center = COLLIDER_CENTER;
 
-        int warriorPrice = 200;
+        int upgradePrice = 200;
         int price = 262;
         prices = new int[][] {
-            new int[] { warriorPrice, (int)(0.5f * warriorPrice), price },
-            new int[] { 700, warriorPrice, price }
+            new int[] { upgradePrice, (int)(0.5f * upgradePrice), price },
+            new int[] { 700, upgradePrice, price }
         };
 
         labelTexts = new string[][] {
