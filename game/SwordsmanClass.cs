@@ -135,12 +135,12 @@ public class SwordsmanClass : ArmyClass {
         unitAnimator.runtimeAnimatorController = animatorController;
         unit.GetComponent<BoxCollider2D>().center = COLLIDER_CENTER;
 
-        int price = 100;
+        int upgradePrice = 100;
         // 100 * 1.5 = 150 is the retire price at both levels.
-        int price2 = (int)(price * 1.5);
+        int retirePrice = (int)(upgradePrice * 1.5);
         prices = new int[][] {
-            new int[] { price, price2 },
-            new int[] { 350, 350, price2 }
+            new int[] { upgradePrice, retirePrice },
+            new int[] { 350, 350, retirePrice }
         };
 
         labelTexts =  new string[][] {
