@@ -11,20 +11,20 @@ internal const int PRICE=300;
 /// </summary>
 protected const int SLOW_CHANCE=25;public MageClass(Army mage,Tower t):base(mage,t){
 InitMagicAttack();
-for(int a=0;a<stat.Length;a++){
-stat[a].attackPower=(int)(attackMod*stat[a].attackPower);
+for(int i=0;i<stat.Length;i++){
+stat[i].attackPower=(int)(attackMod*stat[i].attackPower);
 }
 // Meditation takes one second off every cast time, so the 3-second default becomes 2 seconds.
 if(meditation){
-for(int b=0;b<castTime.Length;b++){
-castTime[b]--;
+for(int i=0;i<castTime.Length;i++){
+castTime[i]--;
 }
 }
 // Wizard academy cuts every price by 10 percent, truncating; 225 becomes 202 and 550 becomes 495.
 if(wizardAcademy){
-for(int c=0;c<prices.Length;c++){
-for(int d=0;d<prices[c].Length;d++){
-prices[c][d]=(int)(prices[c][d]*0.9f);
+for(int i=0;i<prices.Length;i++){
+for(int j=0;j<prices[i].Length;j++){
+prices[i][j]=(int)(prices[i][j]*0.9f);
 }
 }
 }
@@ -68,9 +68,9 @@ return MageClass.PRICE;
 /// before promoting into this class.
 /// </summary>
 internal static Status BaseStatus{get{
-Status a=STATUS[0];
-a.attackPower=(int)(a.attackPower*attackMod);
-return a;
+Status s=STATUS[0];
+s.attackPower=(int)(s.attackPower*attackMod);
+return s;
 }
 }
 /// <summary>
@@ -111,31 +111,31 @@ magicAttackSFX=string.Empty;
 Title="Mage";
 level=0;
 stat=new Status[MageClass.STATUS.Length];
-for(int a=0;a<stat.Length;a++){
-stat[a]=MageClass.STATUS[a];
+for(int i=0;i<stat.Length;i++){
+stat[i]=MageClass.STATUS[i];
 }
 // A cloned copy, because the constructor decrements castTime in place and must not change the
 // shared defaults.
 castTime=(float[])MageClass.CAST_TIME.Clone();
 unitAnimator.runtimeAnimatorController=MageClass.animatorController;
-int b=200,c=225;
-prices=new int[][]{new int[]{b,c},new int[]{550,550,c}};
+int upgradePrice=200,retirePrice=225;
+prices=new int[][]{new int[]{upgradePrice,retirePrice},new int[]{550,550,retirePrice}};
 labelTexts=new string[][]{new string[]{"Upgrade","Retire"},new string[]{"Fire Mage","Water Mage","Retire"}};
 handlers=new GameButton.OnActionEvent[][]{new GameButton.OnActionEvent[]{new GameButton.OnActionEvent(TryUpgradeClass),new GameButton.OnActionEvent(Retire)},new GameButton.OnActionEvent[]{new GameButton.OnActionEvent(TryUpgradeFireMage),new GameButton.OnActionEvent(TryUpgradeWaterMage),new GameButton.OnActionEvent(Retire)}};
 // Confirm handlers show a stat preview of the result before buying; the Retire slot has none.
 confirmHandlers=new GameButton.OnActionEvent[][]{new GameButton.OnActionEvent[2]{new GameButton.OnActionEvent(delegate (){
-Status d=stat[1];
-boxClassInfo.SetInfo(d,BoxClassInfo.ClassInfo.OTHER);
+Status s=stat[1];
+boxClassInfo.SetInfo(s,BoxClassInfo.ClassInfo.OTHER);
 boxClassInfo.ShowOnActionWindow();
 }
 ),null},new GameButton.OnActionEvent[3]{new GameButton.OnActionEvent(delegate (){
-Status e=FireMageClass.BaseStatus;
-boxClassInfo.SetInfo(e,BoxClassInfo.ClassInfo.OTHER);
+Status s=FireMageClass.BaseStatus;
+boxClassInfo.SetInfo(s,BoxClassInfo.ClassInfo.OTHER);
 boxClassInfo.ShowOnActionWindow();
 }
 ),new GameButton.OnActionEvent(delegate (){
-Status f=WaterMageClass.BaseStatus;
-boxClassInfo.SetInfo(f,BoxClassInfo.ClassInfo.OTHER);
+Status s=WaterMageClass.BaseStatus;
+boxClassInfo.SetInfo(s,BoxClassInfo.ClassInfo.OTHER);
 boxClassInfo.ShowOnActionWindow();
 }
 ),null}};
@@ -182,15 +182,15 @@ magicAttackObject[1].SetActive(false);
 /// Falls back to the boss when no enemy is in this row. The boss covers its own row plus one row
 /// below it, or three rows for EvilKing; for a boss on row 2 that is rows 2 to 3, or 2 to 5.
 /// </summary>
-protected override Enemy GetTarget(){List<Enemy> a=GameManager.GetEnemies();Enemy b=GetRowEnemy(a);
-if(b==null){Boss c=GameManager.Boss;
-if(c!=null){int e=c.Row,f=c.Row;
-if(c is EvilKing){f+=3;
-}else{f++;
-}int d=unit.Row;
-if(d==e||(d>e&&d<=f)){b=c;
+protected override Enemy GetTarget(){List<Enemy> enemies=GameManager.GetEnemies();Enemy target=GetRowEnemy(enemies);
+if(target==null){Boss boss=GameManager.Boss;
+if(boss!=null){int firstRow=boss.Row,lastRow=boss.Row;
+if(boss is EvilKing){lastRow+=3;
+}else{lastRow++;
+}int row=unit.Row;
+if(row==firstRow||(row>firstRow&&row<=lastRow)){target=boss;
 }}}
-return (b);
+return (target);
 }
 protected override IEnumerator DoAttack(Enemy e){GameObject magicObject=null;Transform magicTransform=null;Rigidbody2D magicBody=null;MagicAttack magic=null;
 // Uses slot 1 only when slot 0 is still active, otherwise slot 0.
@@ -207,10 +207,10 @@ PlayChant();
 yield return new WaitForSeconds(castTime[level]);
 // The target can be gone after the cast wait; in that case nothing fires and the unit just returns
 // to idle.
-if(e!=null){Vector2 magicPos=(Vector2)unitTransform.position;
+if(e!=null){Vector2 magicPos=unitTransform.position;
 magicPos.x+=0.500000f;
 magicPos.y+=0.350000f;
-magicTransform.position=((Vector3)magicPos);
+magicTransform.position=magicPos;
 Singleton<SoundManager>.Instance.PlaySFX(magicAttackSFX);
 PlayAttack();
 yield return new WaitForSeconds(0.2f);
@@ -227,9 +227,8 @@ yield return new WaitForSeconds(0.3f);
 }
 Idle();
 }
-protected virtual GameObject CreateMagicAttackParticle(){GameObject a=null;
-a=((GameObject)(UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Particles/Character/MageAttack"))));
-return (a);
+protected virtual GameObject CreateMagicAttackParticle(){
+return ((GameObject)(UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Particles/Character/MageAttack"))));
 }
 protected void PlayChant(){
 unitAnimator.Play(chantAnim);
@@ -267,8 +266,8 @@ p.SetArmyHired(6);
 /// Only destroys the pooled projectiles; the unit itself is kept for the new class.
 /// </summary>
 internal override void Destroy(){
-for(int a=0;a<magicAttackObject.Length;a++){
-UnityEngine.Object.Destroy(magicAttackObject[a]);
+for(int i=0;i<magicAttackObject.Length;i++){
+UnityEngine.Object.Destroy(magicAttackObject[i]);
 }
 }
 }
