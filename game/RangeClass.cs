@@ -55,13 +55,13 @@ string spriteStr=spriteNames[level][i];
 Sprite[] sps=new Sprite[2]{pui.GetSprite(spriteStr),pui.GetSprite(spriteStr+"Selected")};
 GameButton.OnActionEvent click=handlers[level][i];
 GameButton.OnActionEvent confirm=confirmHandlers[level][i];
-string price=labelTexts[level][i];
+string label=labelTexts[level][i];
 // Only positive prices are shown; 0 and -1 show the label alone.
 if(prices[level][i]>0){
-price=price+"\n$"+GUIManager.FormatNumber(prices[level][i]);
+label=label+"\n$"+GUIManager.FormatNumber(prices[level][i]);
 }
 buttons[i].SetSprite(sps[0],sps[1]);
-buttons[i].SetText(price);
+buttons[i].SetText(label);
 buttons[i].SetActionListener(click,confirm);
 ringButtons[i].SetSprite(sps[0],sps[1]);
 ringButtons[i].SetActionListener(click);
@@ -77,9 +77,9 @@ Sprite spMaxButton=pui.GetSprite("btnBuletLocked");
 Sprite spMaxSelected=pui.GetSprite("btnBuletLockedSelected");
 if(level==MaxLevel){
 for(int i=0,T=buttons.Length-1;i<T;i++){
-string price="Locked";
+string label="Locked";
 buttons[i].SetSprite(spMaxButton,spMaxSelected);
-buttons[i].SetText(price);
+buttons[i].SetText(label);
 buttons[i].SetActionListener(new GameButton.OnActionEvent(HideAllPlayUI),null);
 ringButtons[i].SetSprite(spMaxButton,spMaxSelected);
 ringButtons[i].SetActionListener(new GameButton.OnActionEvent(HideAllPlayUI));
@@ -91,10 +91,10 @@ ringButtons[i].RemoveConfirm();
 }else{Sprite spMaxButton=pui.GetSprite("btnBuletLocked");
 Sprite spMaxSelected=pui.GetSprite("btnBuletLockedSelected");
 for(int i=0;i<buttons.Length;i++){
-string price=labelTexts[level][i];
-if(price.Equals("Heal")||prices[level][i]==0){
-string pr="Locked";
-buttons[i].SetText(pr);
+string label=labelTexts[level][i];
+if(label.Equals("Heal")||prices[level][i]==0){
+string lockedLabel="Locked";
+buttons[i].SetText(lockedLabel);
 buttons[i].SetSprite(spMaxButton,spMaxSelected);
 ringButtons[i].SetSprite(spMaxButton,spMaxSelected);
 buttons[i].SetActionListener(new GameButton.OnActionEvent(HideAllPlayUI),null);
@@ -108,9 +108,9 @@ Sprite[] sps=new Sprite[2]{pui.GetSprite(spriteStr),pui.GetSprite(spriteStr+"Sel
 GameButton.OnActionEvent click=handlers[level][i];
 GameButton.OnActionEvent confirm=confirmHandlers[level][i];
 if(prices[level][i]>0){
-price=price+"\n$"+GUIManager.FormatNumber(prices[level][i]);
+label=label+"\n$"+GUIManager.FormatNumber(prices[level][i]);
 }
-buttons[i].SetText(price);
+buttons[i].SetText(label);
 buttons[i].SetSprite(sps[0],sps[1]);
 ringButtons[i].SetSprite(sps[0],sps[1]);
 buttons[i].SetActionListener(click,confirm);
