@@ -204,14 +204,14 @@ public class RangerClass : HunterClass {
 				int r = Random.Range(0, 100);
 				// 30% chance to double the damage of the whole volley; the roll happens once, so
 				// all three arrows share it.
-				if(r < 30) {
+				if(r < DOUBLEDAMAGE_CHANCE) {
 					pow += pow;
 				}
 			}
 			int ailment = 0;
 			if(ArcherClass.poisonArrow) {
 				int r = Random.Range(0, 100);
-				if(r < 25) {
+				if(r < POISON_CHANCE) {
 					ailment = 3;
 				}
 			}
