@@ -174,14 +174,14 @@ public class SharpshooterClass : CrossbowmanClass {
 			if(ArcherClass.eagleEye) {
 				int r = Random.Range(0, 100);
 				// 30% chance to double the damage; separately, a 25% chance to apply ailment 3.
-				if(r < 30) {
+				if(r < DOUBLEDAMAGE_CHANCE) {
 					pow += pow;
 				}
 			}
 			int ailment = 0;
 			if(ArcherClass.poisonArrow) {
 				int r = Random.Range(0, 100);
-				if(r < 25) {
+				if(r < POISON_CHANCE) {
 					ailment = 3;
 				}
 			}
@@ -296,7 +296,6 @@ public class SharpshooterClass : CrossbowmanClass {
 	}
 	
 	private static GameObject CreateLaser() {
-		GameObject g = (GameObject)(GameObject.Instantiate(Resources.Load("Prefabs/Particles/Character/Laser")));
-		return g;
+		return (GameObject)(GameObject.Instantiate(Resources.Load("Prefabs/Particles/Character/Laser")));
 	}
 }
