@@ -110,8 +110,8 @@ public class WarriorClass : SwordsmanClass {
 				delegate {
 					// The preview for the first-row upgrade shows this class's own stat[1] row
 					// with an empty trait line.
-					Status holyStat = stat[1];
-					boxClassInfo.SetInfo(holyStat, BoxClassInfo.ClassInfo.OTHER);
+					Status levelStat = stat[1];
+					boxClassInfo.SetInfo(levelStat, BoxClassInfo.ClassInfo.OTHER);
 					boxClassInfo.ShowOnActionWindow();
 				},
 				null, null
@@ -150,10 +150,10 @@ public class WarriorClass : SwordsmanClass {
 		CloseActionWindow();
 		// The price is read from the row given by MaxLevel, not from the current level. On success
 		// the new class takes over the same unit through NotifyClassChanged.
-		if (UseMoney(prices[(int)MaxLevel][0])) {
-			BarbarianClass newUnit = new BarbarianClass(unit, basePos, hasAttack);
+		if (UseMoney(prices[MaxLevel][0])) {
+			BarbarianClass barbarian = new BarbarianClass(unit, basePos, hasAttack);
 			
-			unit.NotifyClassChanged(newUnit);
+			unit.NotifyClassChanged(barbarian);
 			
 			PersonalManager pd = PersonalManager.Instance;
 			// Entry 14 is recorded as hired only the first time.
@@ -172,7 +172,7 @@ public class WarriorClass : SwordsmanClass {
 		
 		// The cost comes from column 1 of the current level's row, and Heal runs only after the
 		// gold is taken.
-		if (UseMoney(prices[(int)level][1])) {
+		if (UseMoney(prices[level][1])) {
 			Heal();
 		}
 		else {
