@@ -26,9 +26,9 @@ STATUS[1].element=GameEnum.AttackType.WATER;
 /// </summary>
 private static readonly float[] CAST_TIME=new float[2];
 internal static Status BaseStatus{get{
-Status a=STATUS[0];
-a.attackPower=(int)(a.attackPower*attackMod);
-return a;
+Status s=STATUS[0];
+s.attackPower=(int)(s.attackPower*attackMod);
+return s;
 }}
 internal override int Price{get{
 return WaterMageClass.PRICE;
@@ -44,24 +44,24 @@ magicAttackSFX="WaterAttack";
 Title="Water Mage";
 level=0;
 stat=new Status[STATUS.Length];
-for(int a=0;a<stat.Length;a++){
-stat[a]=STATUS[a];
+for(int i=0;i<stat.Length;i++){
+stat[i]=STATUS[i];
 }
 castTime=(float[])CAST_TIME.Clone();
 unitAnimator.runtimeAnimatorController=animatorController;
-int b=350,c=412;
+int upgradePrice=350,retirePrice=412;
 // Heal costs half the level 0 upgrade price, (int)(0.5*350) = 175; at the max level it costs 350.
-prices=new int[][]{new int[]{b,(int)(0.5f*b),c},new int[]{1250,b,c}};
+prices=new int[][]{new int[]{upgradePrice,(int)(0.5f*upgradePrice),retirePrice},new int[]{1250,upgradePrice,retirePrice}};
 labelTexts=new string[][]{new string[]{"Upgrade","Heal","Retire"},new string[]{"Ice Mage","Heal","Retire"}};
 handlers=new GameButton.OnActionEvent[][]{new GameButton.OnActionEvent[]{new GameButton.OnActionEvent(TryUpgradeClass),new GameButton.OnActionEvent(TryHeal),new GameButton.OnActionEvent(Retire)},new GameButton.OnActionEvent[]{new GameButton.OnActionEvent(TryUpgradeIceWizard),new GameButton.OnActionEvent(TryHeal),new GameButton.OnActionEvent(Retire)}};
 confirmHandlers=new GameButton.OnActionEvent[][]{new GameButton.OnActionEvent[3]{new GameButton.OnActionEvent(delegate (){
-Status d=stat[1];
-boxClassInfo.SetInfo(d,BoxClassInfo.ClassInfo.OTHER);
+Status s=stat[1];
+boxClassInfo.SetInfo(s,BoxClassInfo.ClassInfo.OTHER);
 boxClassInfo.ShowOnActionWindow();
 }
 ),null,null},new GameButton.OnActionEvent[3]{new GameButton.OnActionEvent(delegate (){
-Status e=IceWizardClass.BaseStatus;
-boxClassInfo.SetInfo(e,BoxClassInfo.ClassInfo.OTHER);
+Status s=IceWizardClass.BaseStatus;
+boxClassInfo.SetInfo(s,BoxClassInfo.ClassInfo.OTHER);
 boxClassInfo.ShowOnActionWindow();
 }
 ),null,null}};
@@ -78,8 +78,8 @@ labelTexts[1][0]="Ice Mage";
 handlers[1][0]=new GameButton.OnActionEvent(TryUpgradeIceWizard);
 SPRITE_NAMES[1][0]="btnIceMage";
 }}
-protected override GameObject CreateMagicAttackParticle(){GameObject a=(GameObject)(UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Particles/Character/WaterMageAttack")));
-return a;
+protected override GameObject CreateMagicAttackParticle(){
+return (GameObject)(UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Particles/Character/WaterMageAttack")));
 }
 private void TryUpgradeIceWizard(){
 HideAllPlayUI();
