@@ -282,11 +282,11 @@ public class ArcherClass : RangeClass {
 				}
 			}
 
-			int ailment = 0;
+			int ailment = Enemy.NONE;
 			if (poisonArrow) {
 				int r = Random.Range (0, 100);
 				if (r < POISON_CHANCE) {
-					ailment = 3;
+					ailment = Enemy.POISON;
 				}
 			}
 

@@ -127,7 +127,7 @@ pos.x+=1;
 axe.Position=pos;
 axe.gameObject.SetActive(true);
 // Shockwave deals twice the current level's attack power.
-axe.SetAttr(unit,stat[level].attackPower*2,GameEnum.AttackType.SKILL_NEUTRAL,0);
+axe.SetAttr(unit,stat[level].attackPower*2,GameEnum.AttackType.SKILL_NEUTRAL,Enemy.NONE);
 axe.Body.velocity=new Vector2(10f,0f);
 yield return new WaitForSeconds(0.3f);
 idle=true;

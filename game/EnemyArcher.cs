@@ -116,7 +116,7 @@ public abstract class EnemyArcher : EnemyArmy {
                 v0 = GameManager.GetInitialVelocity(arrowPos, targetPos);
             }
             arrowBodies[idx].velocity = v0;
-            arrows[idx].SetAttr(this, stat.attackPower, GameEnum.AttackType.NEUTRAL, 0);
+            arrows[idx].SetAttr(this, stat.attackPower, GameEnum.AttackType.NEUTRAL, NONE);
 
             yield return new WaitForSeconds(0.3f);
         }

@@ -83,7 +83,7 @@ public abstract class EnemyMage : EnemyArmy {
         magicObject.SetActive(true);
         // Fireballs travel straight left at 6 units/s whatever the target's position.
         magicBody.velocity = new Vector2(-6f, 0);
-        magic.SetAttr(this, stat.attackPower, GameEnum.AttackType.NEUTRAL, 0);
+        magic.SetAttr(this, stat.attackPower, GameEnum.AttackType.NEUTRAL, NONE);
 
         yield return new WaitForSeconds(0.2f);
     }

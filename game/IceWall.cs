@@ -60,7 +60,7 @@ public class IceWall : Building
         {
             Enemy e = other.GetComponent<Enemy>();
             e.ApplyDamage(owner, pow, GameEnum.AttackType.ICE);
-            e.ApplyAilment(1);
+            e.ApplyAilment(Enemy.FREEZE);
         }
     }
 

@@ -217,10 +217,10 @@ yield return new WaitForSeconds(0.2f);
 magicObject.SetActive(true);
 magicBody.velocity=(new Vector2(6f,0f));
 int r;
-int ailment=0;
+int ailment=Enemy.NONE;
 // With the slow curse, 25 of 100 equally likely rolls (0 to 24) give ailment 2.
 if(slowCurse){r=UnityEngine.Random.Range(0,100);
-if(r<SLOW_CHANCE){ailment=2;
+if(r<SLOW_CHANCE){ailment=Enemy.SLOW;
 }}
 magic.SetAttr(unit,stat[level].attackPower,stat[level].element,ailment);
 yield return new WaitForSeconds(0.3f);

@@ -41,7 +41,7 @@ public class Projectile : MonoBehaviour
             hit = u.Health > 0;
             u.ApplyDamage(owner, pow, element);
 
-            if (ailment != 0 && u is Enemy)
+            if (ailment != Enemy.NONE && u is Enemy)
             {
                 ((Enemy)u).ApplyAilment(ailment);
             }

@@ -208,11 +208,11 @@ public class RangerClass : HunterClass {
 					pow += pow;
 				}
 			}
-			int ailment = 0;
+			int ailment = Enemy.NONE;
 			if(ArcherClass.poisonArrow) {
 				int r = Random.Range(0, 100);
 				if(r < POISON_CHANCE) {
-					ailment = 3;
+					ailment = Enemy.POISON;
 				}
 			}
 			for(int i = minIdx; i < lim; i++) {
@@ -320,7 +320,7 @@ public class RangerClass : HunterClass {
 		arrowRainTransform.position = pos;
 		
 		// Rain damage is six times the current attack power, for example 24*6 = 144 at max level.
-		arrowRain.StartRain(unit, stat[level].attackPower*6, GameEnum.AttackType.NEUTRAL, 0);
+		arrowRain.StartRain(unit, stat[level].attackPower*6, GameEnum.AttackType.NEUTRAL, Enemy.NONE);
 		
 		attacking = false;
 		idle = true;

@@ -178,11 +178,11 @@ public class SharpshooterClass : CrossbowmanClass {
 					pow += pow;
 				}
 			}
-			int ailment = 0;
+			int ailment = Enemy.NONE;
 			if(ArcherClass.poisonArrow) {
 				int r = Random.Range(0, 100);
 				if(r < POISON_CHANCE) {
-					ailment = 3;
+					ailment = Enemy.POISON;
 				}
 			}
 			arrows[idx].SetAttr(unit, pow, GameEnum.AttackType.NEUTRAL, ailment);
@@ -235,7 +235,7 @@ public class SharpshooterClass : CrossbowmanClass {
 			l.Position = pos;
 			l.Body.velocity = v;
 			// Damage is fixed at 50 per laser no matter the unit's level or modifiers.
-			l.SetAttr(unit, 50, GameEnum.AttackType.NEUTRAL, 0);
+			l.SetAttr(unit, 50, GameEnum.AttackType.NEUTRAL, Enemy.NONE);
 			Singleton<SoundManager>.Instance.PlaySFX("Laser");
 			yield return new WaitForSeconds(LASERSHOW_LASERDELAY);
 		}
