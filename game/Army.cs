@@ -351,9 +351,9 @@ public class Army : Unit {
         return m;
     }
 
-    override internal void ShowHPBar(bool flag)
+    override internal void ShowHPBar(bool show)
     {
-        currClass.ShowHPBar(flag);
+        currClass.ShowHPBar(show);
     }
 
     internal void SetTapHandler()

@@ -46,7 +46,7 @@ public abstract class ArmyClass {
 	internal abstract void Destroy();
 	protected abstract IEnumerator Die();
 	internal abstract void OnTap(TouchEvent ev);
-	internal abstract void ShowHPBar(bool flag);
+	internal abstract void ShowHPBar(bool show);
 	
 	protected ArmyClass(Army unit) {
 		this.unit = unit;

@@ -326,13 +326,13 @@ public abstract class Enemy : Unit
     #endregion -- Collider --
     #endregion -- Private Methods --
 
-    internal override void ShowHPBar(bool flag)
+    internal override void ShowHPBar(bool show)
     {
-        if (flag && Health == 0)
+        if (show && Health == 0)
         {
             return; // HP bar flickering bug fix
         }
-        hpBar.SetActive(flag);
+        hpBar.SetActive(show);
     }
 
     internal int ID

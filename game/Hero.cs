@@ -604,8 +604,8 @@ public abstract class Hero : Unit {
 		GameManager.PlayBoxUI.RemoveDelay(i);
 	}
 
-	internal override void ShowHPBar (bool flag) {
-		this.hpBar.SetActive(flag);
+	internal override void ShowHPBar (bool show) {
+		this.hpBar.SetActive(show);
 	}
 
 	internal void AddExp (int exp) {

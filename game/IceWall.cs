@@ -111,7 +111,7 @@ public class IceWall : Building
         }
     }
 
-    internal override void ShowHPBar(bool flag)
+    internal override void ShowHPBar(bool show)
     {
         
     }

@@ -874,9 +874,9 @@ public class Princess : Unit {
         }
     }
 
-    internal override void ShowHPBar(bool flag) {
+    internal override void ShowHPBar(bool show) {
         if (assignedTower != null) {
-            assignedTower.ShowHPBar(flag);
+            assignedTower.ShowHPBar(show);
         }
     }
 

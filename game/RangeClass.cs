@@ -161,9 +161,9 @@ ring.SetDelayText(i,d);
 }
 return (has);
 }
-internal override void ShowHPBar(bool flag){
+internal override void ShowHPBar(bool show){
 if(assignedTower!=null){
-assignedTower.ShowHPBar(flag);
+assignedTower.ShowHPBar(show);
 }}
 internal override void UpdateWindow(){
 if(ActionWindowShown){

@@ -63,7 +63,7 @@ public class StonePillar : Barrack
 
     override protected void OnTap(TouchEvent ev) { }
 
-    override internal void ShowHPBar(bool flag) { }
+    override internal void ShowHPBar(bool show) { }
 
     override internal void SetSprite(Sprite towerSprite, Sprite balconySprite)
     {

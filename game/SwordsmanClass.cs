@@ -505,7 +505,7 @@ public class SwordsmanClass : ArmyClass {
     /// </summary>
     internal override void Destroy() { }
 
-    internal override void ShowHPBar(bool flag) {
-        hpBar.SetActive(flag);
+    internal override void ShowHPBar(bool show) {
+        hpBar.SetActive(show);
     }
 }

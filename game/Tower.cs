@@ -414,8 +414,8 @@ public class Tower : Building {
 		}
 	}
 	
-	internal override void ShowHPBar (bool flag) {
-		hpBar.SetActive(flag);
+	internal override void ShowHPBar (bool show) {
+		hpBar.SetActive(show);
 	}
 	
 	/// <summary>

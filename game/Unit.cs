@@ -114,7 +114,7 @@ public abstract class Unit : MonoBehaviour {
 	internal abstract IEnumerator Hit(Unit u, GameEnum.AttackType element);
 	protected abstract void OnTap(TouchEvent ev);
 	internal abstract void RemoveUIControl ();
-	internal abstract void ShowHPBar(bool flag);
+	internal abstract void ShowHPBar(bool show);
 
 	protected virtual bool Contains (Vector2 pos){
 		return unitCollider.OverlapPoint (pos);
