@@ -248,12 +248,12 @@ public sealed class WinMenu : PlayMenu
 		{
 			// A rating of 1–3 stars maps to array slots 0–2. Each texture is loaded on first use
 			// and cached.
-			int num = stars - 1;
-			if (starTex[num] == null)
+			int starIndex = stars - 1;
+			if (starTex[starIndex] == null)
 			{
-				starTex[num] = Resources.Load<Texture2D>("UI/capBintang" + stars);
+				starTex[starIndex] = Resources.Load<Texture2D>("UI/capBintang" + stars);
 			}
-			stampResult.Image = starTex[num];
+			stampResult.Image = starTex[starIndex];
 		}
 		Show();
 	}
@@ -276,8 +276,7 @@ public sealed class WinMenu : PlayMenu
 	{
 		// The int overload of Random.Range excludes the maximum, so this returns 0 or 1. The share
 		// offer appears about half the time, and never when no crystals were earned.
-		int num = UnityEngine.Random.Range(0, 2);
-		if (num > 0 && totalCrystals > 0)
+		if (UnityEngine.Random.Range(0, 2) > 0 && totalCrystals > 0)
 		{
 			crystalsPercentage = 30;
 			if (totalCrystals < 401)
@@ -341,15 +340,15 @@ public sealed class WinMenu : PlayMenu
 		// Each step yields before advancing, so the first frame still draws the zero-size rect.
 		// Mathf.Lerp clamps t to [0,1], so a frame that overshoots 0.5s still lands exactly on
 		// WINDOW_RECT.
-		for (float num = 0f; num < 0.5f; )
+		for (float elapsed = 0f; elapsed < 0.5f; )
 		{
 			yield return null;
-			num += Time.deltaTime;
-			float num2 = num * 2f;
-			windowRect.x = Mathf.Lerp(400f, WINDOW_RECT.x, num2);
-			windowRect.y = Mathf.Lerp(240f, WINDOW_RECT.y, num2);
-			windowRect.width = Mathf.Lerp(0f, WINDOW_RECT.width, num2);
-			windowRect.height = Mathf.Lerp(0f, WINDOW_RECT.height, num2);
+			elapsed += Time.deltaTime;
+			float t = elapsed * 2f;
+			windowRect.x = Mathf.Lerp(400f, WINDOW_RECT.x, t);
+			windowRect.y = Mathf.Lerp(240f, WINDOW_RECT.y, t);
+			windowRect.width = Mathf.Lerp(0f, WINDOW_RECT.width, t);
+			windowRect.height = Mathf.Lerp(0f, WINDOW_RECT.height, t);
 			window.SetBounding(windowRect);
 		}
 		float delay = 0.5f;
@@ -374,51 +373,51 @@ public sealed class WinMenu : PlayMenu
 		// The stamp drops in four 0.1s legs, with t scaled by 10 so each leg runs 0 to 1. After a
 		// 0.3s pause the result image appears, and the stamp lifts back along the same points more
 		// slowly: 0.2, 0.2, 0.25 and 0.25s.
-		for (float num3 = 0f; num3 < 0.1f; )
+		for (float elapsed = 0f; elapsed < 0.1f; )
 		{
 			yield return null;
-			num3 += Time.deltaTime;
-			float num4 = num3 * 10f;
-			stampRect.x = Mathf.Lerp(startPos.x, midPos0.x, num4);
-			stampRect.y = Mathf.Lerp(startPos.y, midPos0.y, num4);
+			elapsed += Time.deltaTime;
+			float t = elapsed * 10f;
+			stampRect.x = Mathf.Lerp(startPos.x, midPos0.x, t);
+			stampRect.y = Mathf.Lerp(startPos.y, midPos0.y, t);
 			stamp.SetBounding(stampRect);
 		}
-		for (float num3 = 0f; num3 < 0.1f; )
+		for (float elapsed = 0f; elapsed < 0.1f; )
 		{
 			yield return null;
-			num3 += Time.deltaTime;
-			float num5 = num3 * 10f;
-			stampRect.x = Mathf.Lerp(midPos0.x, midPos1.x, num5);
-			stampRect.y = Mathf.Lerp(midPos0.y, midPos1.y, num5);
+			elapsed += Time.deltaTime;
+			float t = elapsed * 10f;
+			stampRect.x = Mathf.Lerp(midPos0.x, midPos1.x, t);
+			stampRect.y = Mathf.Lerp(midPos0.y, midPos1.y, t);
 			stamp.SetBounding(stampRect);
 		}
-		for (float num3 = 0f; num3 < 0.1f; )
+		for (float elapsed = 0f; elapsed < 0.1f; )
 		{
 			yield return null;
-			num3 += Time.deltaTime;
-			float num6 = num3 * 10f;
-			stampRect.x = Mathf.Lerp(midPos1.x, midPos2.x, num6);
-			stampRect.y = Mathf.Lerp(midPos1.y, midPos2.y, num6);
+			elapsed += Time.deltaTime;
+			float t = elapsed * 10f;
+			stampRect.x = Mathf.Lerp(midPos1.x, midPos2.x, t);
+			stampRect.y = Mathf.Lerp(midPos1.y, midPos2.y, t);
 			stamp.SetBounding(stampRect);
 		}
-		for (float num3 = 0f; num3 < 0.1f; )
+		for (float elapsed = 0f; elapsed < 0.1f; )
 		{
 			yield return null;
-			num3 += Time.deltaTime;
-			float num7 = num3 * 10f;
-			stampRect.x = Mathf.Lerp(midPos2.x, endPos.x, num7);
-			stampRect.y = Mathf.Lerp(midPos2.y, endPos.y, num7);
+			elapsed += Time.deltaTime;
+			float t = elapsed * 10f;
+			stampRect.x = Mathf.Lerp(midPos2.x, endPos.x, t);
+			stampRect.y = Mathf.Lerp(midPos2.y, endPos.y, t);
 			stamp.SetBounding(stampRect);
 		}
 		yield return new WaitForSeconds(0.3f);
 		stampResult.Visible = true;
-		for (float num3 = 0f; num3 < 0.2f; )
+		for (float elapsed = 0f; elapsed < 0.2f; )
 		{
 			yield return null;
-			num3 += Time.deltaTime;
-			float num8 = num3 * 5f;
-			stampRect.x = Mathf.Lerp(endPos.x, midPos2.x, num8);
-			stampRect.y = Mathf.Lerp(endPos.y, midPos2.y, num8);
+			elapsed += Time.deltaTime;
+			float t = elapsed * 5f;
+			stampRect.x = Mathf.Lerp(endPos.x, midPos2.x, t);
+			stampRect.y = Mathf.Lerp(endPos.y, midPos2.y, t);
 			stamp.SetBounding(stampRect);
 		}
 		// Continue becomes clickable only once the result stamp is shown and the cap starts
@@ -428,31 +427,31 @@ public sealed class WinMenu : PlayMenu
 		{
 			playVideoButton.Visible = true;
 		}
-		for (float num3 = 0f; num3 < 0.2f; )
+		for (float elapsed = 0f; elapsed < 0.2f; )
 		{
 			yield return null;
-			num3 += Time.deltaTime;
-			float num9 = num3 * 5f;
-			stampRect.x = Mathf.Lerp(midPos2.x, midPos1.x, num9);
-			stampRect.y = Mathf.Lerp(midPos2.y, midPos1.y, num9);
+			elapsed += Time.deltaTime;
+			float t = elapsed * 5f;
+			stampRect.x = Mathf.Lerp(midPos2.x, midPos1.x, t);
+			stampRect.y = Mathf.Lerp(midPos2.y, midPos1.y, t);
 			stamp.SetBounding(stampRect);
 		}
-		for (float num3 = 0f; num3 < 0.25f; )
+		for (float elapsed = 0f; elapsed < 0.25f; )
 		{
 			yield return null;
-			num3 += Time.deltaTime;
-			float num10 = num3 * 4f;
-			stampRect.x = Mathf.Lerp(midPos1.x, midPos0.x, num10);
-			stampRect.y = Mathf.Lerp(midPos1.y, midPos0.y, num10);
+			elapsed += Time.deltaTime;
+			float t = elapsed * 4f;
+			stampRect.x = Mathf.Lerp(midPos1.x, midPos0.x, t);
+			stampRect.y = Mathf.Lerp(midPos1.y, midPos0.y, t);
 			stamp.SetBounding(stampRect);
 		}
-		for (float num3 = 0f; num3 < 0.25f; )
+		for (float elapsed = 0f; elapsed < 0.25f; )
 		{
 			yield return null;
-			num3 += Time.deltaTime;
-			float num11 = num3 * 4f;
-			stampRect.x = Mathf.Lerp(midPos0.x, startPos.x, num11);
-			stampRect.y = Mathf.Lerp(midPos0.y, startPos.y, num11);
+			elapsed += Time.deltaTime;
+			float t = elapsed * 4f;
+			stampRect.x = Mathf.Lerp(midPos0.x, startPos.x, t);
+			stampRect.y = Mathf.Lerp(midPos0.y, startPos.y, t);
 			stamp.SetBounding(stampRect);
 		}
 		stamp.Visible = false;
