@@ -104,21 +104,21 @@ public sealed class WinMenu : PlayMenu
 		windowRect = WINDOW_RECT;
 		window = new GBox(string.Empty, gameSkin.GetStyle("windowwin"));
 		window.SetBounding(windowRect);
-		GUIStyle gUIStyle = new GUIStyle(gameSkin.label);
-		gUIStyle.fontSize = 24;
-		demonsLabel = new GLabel(string.Empty, gUIStyle);
+		GUIStyle labelStyle = new GUIStyle(gameSkin.label);
+		labelStyle.fontSize = 24;
+		demonsLabel = new GLabel(string.Empty, labelStyle);
 		demonsLabel.SetBounding(new Rect(50f, 150f, 400f, 35f));
 		window.Add(demonsLabel);
-		wavesLabel = new GLabel(string.Empty, gUIStyle);
+		wavesLabel = new GLabel(string.Empty, labelStyle);
 		wavesLabel.SetBounding(new Rect(50f, 185f, 250f, 35f));
 		window.Add(wavesLabel);
-		armiesLabel = new GLabel(string.Empty, gUIStyle);
+		armiesLabel = new GLabel(string.Empty, labelStyle);
 		armiesLabel.SetBounding(new Rect(50f, 215f, 250f, 35f));
 		window.Add(armiesLabel);
-		specialsLabel = new GLabel(string.Empty, gUIStyle);
+		specialsLabel = new GLabel(string.Empty, labelStyle);
 		specialsLabel.SetBounding(new Rect(50f, 245f, 250f, 35f));
 		window.Add(specialsLabel);
-		towersLabel = new GLabel(string.Empty, gUIStyle);
+		towersLabel = new GLabel(string.Empty, labelStyle);
 		towersLabel.SetBounding(new Rect(50f, 275f, 250f, 35f));
 		window.Add(towersLabel);
 		crystalsLabel = new GLabel(string.Empty, gameSkin.GetStyle("labelblue"));
@@ -496,41 +496,41 @@ public sealed class WinMenu : PlayMenu
 	private void InitVideoUI()
 	{
 		GUISkin skin = GameGUI.Skin;
-		Rect windowRect = new Rect(123f, 45f, 553f, 390f);
+		Rect videoRect = new Rect(123f, 45f, 553f, 390f);
 		videoWindow = new GBox("Replay Video", skin.GetStyle("boxselectmode"));
-		videoWindow.SetBounding(windowRect);
-		int num = 50;
-		int num2 = (int)(windowRect.width - 2 * num);
-		GLabel gLabel = new GLabel("Awesome!! You have completed " + Singleton<GameManager>.Instance.Title + ".\nLet's watch it again!", null);
-		gLabel.SetBounding(new Rect(num, 70f, num2, 60f));
-		videoWindow.Add(gLabel);
+		videoWindow.SetBounding(videoRect);
+		int margin = 50;
+		int labelWidth = (int)(videoRect.width - 2 * margin);
+		GLabel messageLabel = new GLabel("Awesome!! You have completed " + Singleton<GameManager>.Instance.Title + ".\nLet's watch it again!", null);
+		messageLabel.SetBounding(new Rect(margin, 70f, labelWidth, 60f));
+		videoWindow.Add(messageLabel);
 		defaultThumbnail = Resources.Load<Texture2D>("UI/thumbnail-loading-replay");
 		videoImage = new GImage(defaultThumbnail);
 		videoImage.SetBounding(new Rect(126f, 150f, 300f, 180f));
 		videoWindow.Add(videoImage);
 		// An unstyled button over the thumbnail makes tapping the image play the replay, same as
 		// OK.
-		GButton gButton = new GButton(string.Empty, GUIStyle.none);
-		gButton.SetBounding(videoImage.GetBounding());
-		gButton.SetOnPressed(delegate
+		GButton thumbnailButton = new GButton(string.Empty, GUIStyle.none);
+		thumbnailButton.SetBounding(videoImage.GetBounding());
+		thumbnailButton.SetOnPressed(delegate
 		{
 			Singleton<SoundManager>.Instance.PlaySFX("ButtonBordered");
 			PlayRecording();
 		});
-		videoWindow.Add(gButton);
-		GUIStyle gUIStyle = new GUIStyle(skin.GetStyle("buttonred"));
-		gUIStyle.fontSize = 24;
-		videoSkipButton = new GButton("No, thanks", gUIStyle);
-		videoSkipButton.SetBounding(new Rect(windowRect.x + (float)num, windowRect.y + windowRect.height - 35f, 160f, 50f));
+		videoWindow.Add(thumbnailButton);
+		GUIStyle skipStyle = new GUIStyle(skin.GetStyle("buttonred"));
+		skipStyle.fontSize = 24;
+		videoSkipButton = new GButton("No, thanks", skipStyle);
+		videoSkipButton.SetBounding(new Rect(videoRect.x + margin, videoRect.y + videoRect.height - 35f, 160f, 50f));
 		videoSkipButton.SetOnPressed(delegate
 		{
 			Singleton<SoundManager>.Instance.PlaySFX("ButtonJelly");
 			videoPopup = false;
 		});
-		GUIStyle gUIStyle2 = new GUIStyle(skin.GetStyle("buttongreen"));
-		gUIStyle2.fontSize = 24;
-		videoOpenButton = new GButton("OK", gUIStyle2);
-		videoOpenButton.SetBounding(new Rect(windowRect.x + windowRect.width - 160f - (float)num, windowRect.y + windowRect.height - 35f, 160f, 50f));
+		GUIStyle okStyle = new GUIStyle(skin.GetStyle("buttongreen"));
+		okStyle.fontSize = 24;
+		videoOpenButton = new GButton("OK", okStyle);
+		videoOpenButton.SetBounding(new Rect(videoRect.x + videoRect.width - 160f - margin, videoRect.y + videoRect.height - 35f, 160f, 50f));
 		videoOpenButton.SetOnPressed(delegate
 		{
 			Singleton<SoundManager>.Instance.PlaySFX("ButtonJelly");
@@ -567,35 +567,35 @@ public sealed class WinMenu : PlayMenu
 		GUISkin skin = GameGUI.Skin;
 		sharePane = new GContainer();
 		sharePane.SetBounding(GameGUI.ScreenRect);
-		int num = 133;
-		int num2 = 112;
-		GBox gBox = new GBox("Post to Facebook", skin.GetStyle("boxconfirmation"));
-		gBox.SetBounding(new Rect(num, num2, 542f, 193f));
-		sharePane.Add(gBox);
-		GUIStyle gUIStyle = new GUIStyle(skin.label);
-		gUIStyle.fontSize = 18;
-		gUIStyle.alignment = TextAnchor.MiddleCenter;
-		GLabel gLabel = new GLabel("Get extra " + crystalsPercentage + "% of your crystal if you post about Own Kingdom!", gUIStyle);
-		gLabel.SetBounding(new Rect(34f, 80f, 475f, 70f));
-		gBox.Add(gLabel);
-		GUIStyle gUIStyle2 = new GUIStyle(skin.GetStyle("buttonred"));
-		gUIStyle2.fontSize = 24;
-		shareCancelButton = new GButton("No, thanks", gUIStyle2);
-		shareCancelButton.SetBounding(new Rect(num + 45, num2 + 159, 180f, 50f));
+		int left = 133;
+		int top = 112;
+		GBox shareBox = new GBox("Post to Facebook", skin.GetStyle("boxconfirmation"));
+		shareBox.SetBounding(new Rect(left, top, 542f, 193f));
+		sharePane.Add(shareBox);
+		GUIStyle offerStyle = new GUIStyle(skin.label);
+		offerStyle.fontSize = 18;
+		offerStyle.alignment = TextAnchor.MiddleCenter;
+		GLabel offerLabel = new GLabel("Get extra " + crystalsPercentage + "% of your crystal if you post about Own Kingdom!", offerStyle);
+		offerLabel.SetBounding(new Rect(34f, 80f, 475f, 70f));
+		shareBox.Add(offerLabel);
+		GUIStyle cancelStyle = new GUIStyle(skin.GetStyle("buttonred"));
+		cancelStyle.fontSize = 24;
+		shareCancelButton = new GButton("No, thanks", cancelStyle);
+		shareCancelButton.SetBounding(new Rect(left + 45, top + 159, 180f, 50f));
 		// Cancel and Post share OnShare and are told apart by reference.
 		shareCancelButton.SetOnPressed(OnShare);
 		sharePane.Add(shareCancelButton);
-		GUIStyle gUIStyle3 = new GUIStyle(skin.GetStyle("buttongreen"));
-		gUIStyle3.fontSize = 24;
-		shareButton = new GButton("Post", gUIStyle3);
-		shareButton.SetBounding(new Rect(num + 325, num2 + 159, 163f, 50f));
+		GUIStyle postStyle = new GUIStyle(skin.GetStyle("buttongreen"));
+		postStyle.fontSize = 24;
+		shareButton = new GButton("Post", postStyle);
+		shareButton.SetBounding(new Rect(left + 325, top + 159, 163f, 50f));
 		shareButton.SetOnPressed(OnShare);
 		sharePane.Add(shareButton);
-		GUIStyle gUIStyle4 = new GUIStyle(skin.label);
-		gUIStyle4.alignment = TextAnchor.MiddleCenter;
-		gUIStyle4.normal.textColor = Color.white;
-		gUIStyle4.fontSize = 30;
-		loadingLabel = new GLabel("Loading...", gUIStyle4);
+		GUIStyle loadingStyle = new GUIStyle(skin.label);
+		loadingStyle.alignment = TextAnchor.MiddleCenter;
+		loadingStyle.normal.textColor = Color.white;
+		loadingStyle.fontSize = 30;
+		loadingLabel = new GLabel("Loading...", loadingStyle);
 		loadingLabel.SetBounding(new Rect(320f, 210f, 160f, 60f));
 	}
 
@@ -701,10 +701,10 @@ public sealed class WinMenu : PlayMenu
 	private void InitPopupInfo()
 	{
 		GUISkin skin = GameGUI.Skin;
-		int num = 133;
-		int num2 = 112;
+		int left = 133;
+		int top = 112;
 		confirmBox = new GBox("Notice", skin.GetStyle("boxconfirmation"));
-		confirmBox.SetBounding(new Rect(num, num2, 542f, 193f));
+		confirmBox.SetBounding(new Rect(left, top, 542f, 193f));
 		GUIStyle style = new GUIStyle(skin.label)
 		{
 			fontSize = 24,
@@ -713,10 +713,10 @@ public sealed class WinMenu : PlayMenu
 		confirmLabel = new GLabel(string.Empty, style);
 		confirmLabel.SetBounding(new Rect(34f, 90f, 475f, 60f));
 		confirmBox.Add(confirmLabel);
-		GUIStyle gUIStyle = new GUIStyle(skin.button);
-		gUIStyle.fontSize = 24;
-		confirmButton = new GButton("OK", gUIStyle);
-		confirmButton.SetBounding(new Rect(num + 190, num2 + 159, 163f, 50f));
+		GUIStyle buttonStyle = new GUIStyle(skin.button);
+		buttonStyle.fontSize = 24;
+		confirmButton = new GButton("OK", buttonStyle);
+		confirmButton.SetBounding(new Rect(left + 190, top + 159, 163f, 50f));
 		// confirmButton is not added to confirmBox, so DrawGUI must draw it separately.
 		confirmButton.SetOnPressed(OnShare);
 	}
