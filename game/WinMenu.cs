@@ -487,8 +487,7 @@ public sealed class WinMenu : PlayMenu
 	private void PlayRecording()
 	{
 		string modeString = PersonalManager.Instance.ModeString;
-		string text = GameManager.Mode.ToString();
-		GA.LogEvent("Replay", "Watch", modeString + "-" + text, 1L);
+		GA.LogEvent("Replay", "Watch", modeString + "-" + GameManager.Mode.ToString(), 1L);
 		Debug.Log("play recording");
 		EveryplayManager.PlayRecording();
 	}
@@ -662,13 +661,12 @@ public sealed class WinMenu : PlayMenu
 				isSharingSuccess = string.IsNullOrEmpty(result.Error);
 				requesting = false;
 			};
-			Dictionary<string, string> dictionary = new Dictionary<string, string>();
-			dictionary.Add("message", "Own Kingdom " + Singleton<GameManager>.Instance.Title + " completed!! Join me in #OwnKingdom, a unique & cool Fantasy Tower Defense: games.example/kingdom");
-			dictionary.Add("link", "games.example/kingdom.php");
-			dictionary.Add("name", "Own Kingdom");
-			dictionary.Add("caption", "Own Kingdom");
-			dictionary.Add("picture", "http://games.example/images/kingdom/icon.png");
-			Dictionary<string, string> parameters = dictionary;
+			Dictionary<string, string> parameters = new Dictionary<string, string>();
+			parameters.Add("message", "Own Kingdom " + Singleton<GameManager>.Instance.Title + " completed!! Join me in #OwnKingdom, a unique & cool Fantasy Tower Defense: games.example/kingdom");
+			parameters.Add("link", "games.example/kingdom.php");
+			parameters.Add("name", "Own Kingdom");
+			parameters.Add("caption", "Own Kingdom");
+			parameters.Add("picture", "http://games.example/images/kingdom/icon.png");
 			FB.API(resource, method, callback, parameters);
 			while (requesting)
 			{
