@@ -209,9 +209,9 @@ public class GameButton
         return buttonCollider.OverlapPoint(pos);
     }
 
-	public void SetPressed(bool flag)
+	public void SetPressed(bool pressed)
 	{
-		if (flag)
+		if (pressed)
 		{
             buttonRenderer.sprite = texturePressed;
 		}
@@ -221,7 +221,7 @@ public class GameButton
 		}
 		
 		// A button shown as pressed stops taking touches until it is released.
-		SetTouchEnabled(!flag);
+		SetTouchEnabled(!pressed);
 	}
 
     internal void Confirm()

@@ -153,14 +153,14 @@ public class PanelButton
         return buttonCollider.OverlapPoint(pos);
 	}
 
-	public void SetPressed(bool flag)
+	public void SetPressed(bool pressed)
 	{
-		if(flag)    buttonRenderer.sprite = texturePressed;
+		if(pressed) buttonRenderer.sprite = texturePressed;
 		else        buttonRenderer.sprite = textureNormal;
 
         // A pressed button stops taking touches, so it stays shown as pressed until
         // SetPressed(false).
-        SetTouchEnabled(!flag);
+        SetTouchEnabled(!pressed);
 	}
 
     public Transform GetTransform(){ return buttonTransform; }

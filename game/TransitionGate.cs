@@ -164,7 +164,7 @@ public class TransitionGate:GameGUI {
 		GUI.DrawTexture(rightRect, gateTex);
 	}
 	
-	private void SetActive(bool flag) {
-		gameObject.SetActive(flag);
+	private void SetActive(bool active) {
+		gameObject.SetActive(active);
 	}
 }

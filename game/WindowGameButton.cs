@@ -216,13 +216,13 @@ public class WindowGameButton
         return buttonCollider.OverlapPoint(pos);
     }
 
-    public void SetPressed(bool flag)
+    public void SetPressed(bool pressed)
 	{
-		if(flag)    buttonRenderer.sprite = texturePressed;
+		if(pressed) buttonRenderer.sprite = texturePressed;
 		else        buttonRenderer.sprite = textureNormal;
 
         // A pressed button stops taking touches until SetPressed(false).
-        SetTouchEnabled(!flag);
+        SetTouchEnabled(!pressed);
 	}
     //--------------------------------------------------------------------------------------//
 
