@@ -104,14 +104,14 @@ public class GameButton
             Singleton<SoundManager>.Instance.PlaySFX("ButtonBordered");
 
             // The check is made before OnAction runs, because Confirm replaces OnAction.
-            bool b = OnAction == new OnActionEvent(Confirm);
+            bool confirmingTap = OnAction == new OnActionEvent(Confirm);
             // The event is consumed before the handler runs, so handlers further down see it as
             // taken.
             ev.Consumed = true;
             OnAction();
             // When the tap was the confirming first tap, the linked button is moved to its confirm
             // state as well.
-            if (linkedButton != null && b)
+            if (linkedButton != null && confirmingTap)
             {
                 linkedButton.DoAction();
             }
