@@ -228,10 +228,10 @@ public class WindowGameButton
 
     private void Confirm()
     {
-        PlayUIManager ma = Singleton<PlayUIManager>.Instance;
+        PlayUIManager playUI = Singleton<PlayUIManager>.Instance;
 
-        textureNormal = ma.GetSprite("btnCentang");
-        texturePressed = ma.GetSprite("btnCentangSelected");
+        textureNormal = playUI.GetSprite("btnCentang");
+        texturePressed = playUI.GetSprite("btnCentangSelected");
 
         buttonRenderer.sprite = textureNormal;
 
