@@ -195,9 +195,9 @@ public sealed class GameOverMenu : PlayMenu {
 		SetTitle(title);
 		SetWisdom(wisdom);
 		// The shop is hidden in demo mode.
-		bool b = !MainMenu.Demo;
-		shopImageButton.Visible = b;
-		shopButton.Visible = b;
+		bool showShop = !MainMenu.Demo;
+		shopImageButton.Visible = showShop;
+		shopButton.Visible = showShop;
 
 		GUIManager guiManager = GUIManager.Instance;
 		guiManager.ShowMenu(this);
