@@ -43,19 +43,19 @@ public class InventoryBox : MonoBehaviour
 		countText = new TextMesh[5];
 		for (int i = 0; i < 5; i++)
         {
-            Transform tp = boxTransform.Find("Button" + i);
-            buttons[i] = new PanelButton(tp.gameObject, Resources.Load<Sprite>("UI/Buttons/" + path[i]), Resources.Load<Sprite>("UI/Buttons/" + path[i] + "Selected"));
+            Transform buttonTrans = boxTransform.Find("Button" + i);
+            buttons[i] = new PanelButton(buttonTrans.gameObject, Resources.Load<Sprite>("UI/Buttons/" + path[i]), Resources.Load<Sprite>("UI/Buttons/" + path[i] + "Selected"));
 			
-            Transform tp1 = tp.Find("Text");
+            Transform textTrans = buttonTrans.Find("Text");
 			// A fixed sorting order of -1 is given to the count text.
-			tp1.GetComponent<MeshRenderer>().sortingOrder = -1;
-			countText[i] = tp1.GetComponent<TextMesh>();
+			textTrans.GetComponent<MeshRenderer>().sortingOrder = -1;
+			countText[i] = textTrans.GetComponent<TextMesh>();
 			countText[i].text = inventory[i].ToString();
             buttons[i].SetActionListener(ae[i]);
         }
 
-        Transform t3 = boxTransform.Find("BackButton");
-        buttons[5] = new PanelButton(t3.gameObject, Resources.Load<Sprite>("Sprites/PlayUI/" + path[5]), Resources.Load<Sprite>("Sprites/PlayUI/" + path[5] + "Selected"));
+        Transform backTrans = boxTransform.Find("BackButton");
+        buttons[5] = new PanelButton(backTrans.gameObject, Resources.Load<Sprite>("Sprites/PlayUI/" + path[5]), Resources.Load<Sprite>("Sprites/PlayUI/" + path[5] + "Selected"));
         buttons[5].SetActionListener(ae[5]);
 	}
 
