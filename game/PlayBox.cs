@@ -124,14 +124,14 @@ public class PlayBox : MonoBehaviour
         // below.
         if (Singleton<GameManager>.Instance.NoMelee)
         {
-            initialButtonStates[1] = false;
+            initialButtonStates[CREATE_SWORDSMAN] = false;
             end--;
         }
 
         // Tako challenge hides the barrack and activates buttons 2 onward instead of 0-1.
         if(GameManager.TakoChallenge)
         {
-            initialButtonStates[0] = false;
+            initialButtonStates[CREATE_BARRACK] = false;
             start = 2;
             end = buttons.Length;
         }
