@@ -83,9 +83,7 @@ public class GButton : GComponent {
 			rect.x += 0.5f * rect.width;
 			rect.y += 0.5f * rect.height;
 			
-			Vector3 pos = Camera.main.ScreenToWorldPoint(new Vector3(rect.x, Screen.height - rect.y, Camera.main.nearClipPlane));
-			
-			return pos;
+			return Camera.main.ScreenToWorldPoint(new Vector3(rect.x, Screen.height - rect.y, Camera.main.nearClipPlane));
 		}
 	}
 }

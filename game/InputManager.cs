@@ -174,8 +174,7 @@ public class InputManager : Singleton<InputManager>
 					}
 				case TouchPhase.Moved:
 					{
-						Vector2 pos = touch.position;
-						TriggerOnTouchMoved(new TouchEvent(pos));
+						TriggerOnTouchMoved(new TouchEvent(touch.position));
 						break;
 					}
 				case TouchPhase.Ended:

@@ -486,8 +486,7 @@ public sealed class WinMenu : PlayMenu
 
 	private void PlayRecording()
 	{
-		string modeString = PersonalManager.Instance.ModeString;
-		GA.LogEvent("Replay", "Watch", modeString + "-" + GameManager.Mode.ToString(), 1L);
+		GA.LogEvent("Replay", "Watch", PersonalManager.Instance.ModeString + "-" + GameManager.Mode.ToString(), 1L);
 		Debug.Log("play recording");
 		EveryplayManager.PlayRecording();
 	}
