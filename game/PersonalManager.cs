@@ -490,7 +490,7 @@ internal sealed class PersonalManager
                 {
                     // Cost per upgrade level: 1 -> 3, 2 -> 5, 3 -> 7, final (4) -> 10. This must
                     // stay equal to the cost in UnlockUpgrade.
-                    starUsed += j * 2 + (j == 4 ? 2 : 1);
+                    starUsed += j * 2 + (j == UPGRADE_FINAL ? 2 : 1);
                 }
             }
         }
@@ -993,7 +993,7 @@ internal sealed class PersonalManager
     /// </summary>
     public int GetTowerLevel()
     {
-        for(int i = 4; i > 0; i--)
+        for(int i = UPGRADE_FINAL; i > 0; i--)
         {
             if(upgradeStates[UPGRADE_TOWER][i])
             {
@@ -1005,7 +1005,7 @@ internal sealed class PersonalManager
 
     public int GetBarrackLevel()
     {
-        for(int i = 4; i > 0; i--)
+        for(int i = UPGRADE_FINAL; i > 0; i--)
         {
             if(upgradeStates[UPGRADE_BARRACK][i])
             {
@@ -1067,7 +1067,7 @@ internal sealed class PersonalManager
         if(type >= UPGRADE_PRINCESS && type <= UPGRADE_ARCHER && 
            level >= UPGRADE_1 && level <= UPGRADE_FINAL)
         {
-            int cost = level * 2 + (level == 4 ? 2 : 1);
+            int cost = level * 2 + (level == UPGRADE_FINAL ? 2 : 1);
             if(FreeStar >= cost && !upgradeStates[type][level])
             {
                 upgradeStates[type][level] = true;
