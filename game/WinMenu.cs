@@ -682,9 +682,9 @@ public sealed class WinMenu : PlayMenu
 			// Rounds up, so any successful post pays at least one crystal. For example, 20% of 250
 			// = 50, and 30% of 7 = 2.1, which becomes 3. totalCrystals already includes the
 			// level's bonus crystals.
-			int num = Mathf.CeilToInt((float)crystalsPercentage / 100f * (float)totalCrystals);
-			confirmLabel.Text = "Post Success!\nYou got " + num + " bonus crystals.";
-			PersonalManager.Instance.AddCrystals(num);
+			int bonusCrystals = Mathf.CeilToInt(crystalsPercentage / 100f * totalCrystals);
+			confirmLabel.Text = "Post Success!\nYou got " + bonusCrystals + " bonus crystals.";
+			PersonalManager.Instance.AddCrystals(bonusCrystals);
 		}
 		else
 		{
